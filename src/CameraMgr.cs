@@ -136,7 +136,7 @@ public class CameraMgr : MonoBehaviour {
             }
 
             //タッチが行われた直後
-            if (TouchMgr.GetAction(0) == TOUCH_ACTION.BEGAN)
+            if (TouchMgr.GetAction(0) == TOUCH_ACTION.DOWN)
             {
                 // A touch start marks a possible tap. A drag clears the flag again, so only a
                 // touch released without moving reaches Marker and MoveCol as true.
@@ -345,7 +345,7 @@ public class CameraMgr : MonoBehaviour {
                         // chkTouch lists the tutorial states in which dragging must not orbit.
                         // MOVE is handled separately because its first drag completes that step.
                         bool chkTouch = state != TutorialMgr.STATE.INVALID;
-                        chkTouch = chkTouch && state != TutorialMgr.STATE.START && state != TutorialMgr.STATE.MARKER;
+                        chkTouch = chkTouch && state != TutorialMgr.STATE.MARKER_START && state != TutorialMgr.STATE.MARKER;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MARKER_END && state != TutorialMgr.STATE.MOVE_START;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MAP_ROTATE;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MAP_ROTATE_END && state != TutorialMgr.STATE.P_ROTATE_START;
@@ -403,7 +403,7 @@ public class CameraMgr : MonoBehaviour {
                     {
                         TutorialMgr.STATE state = TutorialMgr.GetInstance.TutoState;
                         bool chkTouch = state != TutorialMgr.STATE.INVALID;
-                        chkTouch = chkTouch && state != TutorialMgr.STATE.START && state != TutorialMgr.STATE.MARKER;
+                        chkTouch = chkTouch && state != TutorialMgr.STATE.MARKER_START && state != TutorialMgr.STATE.MARKER;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MARKER_END && state != TutorialMgr.STATE.MOVE_START;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MAP_ROTATE;
                         chkTouch = chkTouch && state != TutorialMgr.STATE.MAP_ROTATE_END && state != TutorialMgr.STATE.P_ROTATE_START;

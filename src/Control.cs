@@ -640,7 +640,7 @@ public class Control : MonoBehaviour
     {
         m_instance.m_playerRigidbody.velocity = Vector3.zero;
 
-        if (GameState.State == GameState.E_STATE.NORMAL)
+        if (GameState.State == GameState.STATE.NORMAL)
         {
             return;
         }

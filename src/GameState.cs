@@ -8,6 +8,16 @@ public class GameState : MonoBehaviour {
     protected static byte m_state;      //ゲーム状態フラグ
 
     /// <summary>
+    /// ゲーム状態フラグの値(Stateに足していく)
+    /// </summary>
+    public static class STATE
+    {
+        public const byte NORMAL = 0;
+        public const byte CLEAR = 1;
+        public const byte GAMEOVER = 2;
+    }
+
+    /// <summary>
     /// 初期化(仮想処理)
     /// </summary>
     public virtual void Start()

@@ -143,7 +143,7 @@ public class MapRotateButton : ButtonBase
         // 重力回転・ステージの回転が完了したらボタンをアクティブ化
         // カメラ回転ボタンが押せなくならない範囲としてチュートリアルで待機状態に変更してもボタンを押せるようになる
         if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT ||
-            Stage1.GetInstance.State == Stage1.STAGE_STATE.WAIT)
+            Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL)
         {
             m_btn.interactable = true;
             m_btn.GetComponent<CanvasGroup>().alpha = 1.0f;

@@ -55,14 +55,14 @@ public class Marker : MonoBehaviour {
 			m_instance.Enable = false;
 			return;
 		}
-		if(Player.NowActionState() != Player.ACTION_STATE.INPUT && Player.NowActionState() != Player.ACTION_STATE.MOVE)
+		if(Player.NowActionState() != Player.ACTION_STATE.WAIT && Player.NowActionState() != Player.ACTION_STATE.MOVE)
 		{
 			m_instance.Enable = false;
 			return;
 		}
 
 		// These checks return without hiding, so the marker keeps its last state.
-		if (Stage1.GetInstance.State != Stage1.STATE.GAME) {
+		if (Stage1.GetInstance.State != Stage1.STAGE_STATE.NORMAL) {
 			return;
 		}
 			
@@ -99,7 +99,7 @@ public class Marker : MonoBehaviour {
 			//頭の高さを元にあるオブジェクトかどうか
 			if (rayHitPos.y <= Player.GetInstance.GetPos().y + 0.4f && rayHitPos.y >= Player.GetInstance.GetPos().y - 0.4f) {
 				//チュートリアルのマーカー配置くすし
-				if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_NUM) {
+				if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_START) {
 					if(TutorialHitTouch(rayHitPos) == true){
 						Put (rayHitPos);
 						NextTutoState();
@@ -129,7 +129,7 @@ public class Marker : MonoBehaviour {
 							ray = new Ray(hightpos, Vector3.down);
 							if(RayColl.Ray (ray, out stageHitPos, out stageNormal)){
 								if((stageHitPos.y <= rayHitPos.y + 0.4f) && (stageHitPos.y >= rayHitPos.y - 0.4f)){
-									if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_NUM) {
+									if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_START) {
 										if (TutorialHitTouch(rayHitPos) == true) {
 											Put(rayHitPos);
 											NextTutoState();
@@ -144,7 +144,7 @@ public class Marker : MonoBehaviour {
 						ray = new Ray(hightpos, Vector3.down);
 						if(RayColl.Ray (ray, out stageHitPos, out stageNormal)){
 							if((stageHitPos.y <= rayHitPos.y + 0.4f) && (stageHitPos.y >= rayHitPos.y - 0.4f)){
-								if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_NUM) {
+								if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_START) {
 									if(TutorialHitTouch(rayHitPos) == true){
 										Put(rayHitPos);
 										NextTutoState();

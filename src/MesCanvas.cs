@@ -269,7 +269,7 @@ public class MesCanvas : MonoBehaviour
         Marker.GetInstance.Enable = false;
 
         // キャラの速度を止める
-        if( Player.NowActionState() == Player.ACTION_STATE.IDLE
+        if( Player.NowActionState() == Player.ACTION_STATE.WAIT
         || Player.NowActionState() == Player.ACTION_STATE.MOVE )
         {
             Player.GetInstance.GetComponent<Rigidbody>().velocity = Vector3.zero;

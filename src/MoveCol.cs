@@ -61,7 +61,7 @@ public class MoveCol : MonoBehaviour
     public void Move()
     {
         // プレイヤーが待機中・移動中以外の場合は処理を行わない
-        if (Player.NowActionState() != Player.ACTION_STATE.IDLE
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT
             && Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             // m_fallPlane is reset inside the m_fallObj check because DirectionFlg always destroys
@@ -318,7 +318,7 @@ public class MoveCol : MonoBehaviour
         {
             return false;
         }
-        if (Player.NowActionState() == Player.ACTION_STATE.IDLE
+        if (Player.NowActionState() == Player.ACTION_STATE.WAIT
             && Stage1.GetInstance.State != Stage1.STAGE_STATE.ROTATE)
         {
             Vector3 cameraPos = transform.position;
@@ -385,7 +385,7 @@ public class MoveCol : MonoBehaviour
                 return false;
             }
         }
-        else if (Player.NowActionState() != Player.ACTION_STATE.IDLE)
+        else if (Player.NowActionState() != Player.ACTION_STATE.WAIT)
         {
             // プレイヤーが待機中でないなら消す
             m_fallObj.transform.position = Vector3.zero;

@@ -92,7 +92,7 @@ public class PButton : ButtonBase, IPointerEnterHandler
             return;
         }
         else if(CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT||
-            Stage1.GetInstance.State == Stage1.STAGE_STATE.WAIT)
+            Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL)
         {
             m_btn.interactable = true;              //アクティブ化
             m_btn.GetComponent<CanvasGroup>().alpha = 1;    //アルファ値初期化

@@ -54,7 +54,7 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
                Mgr == TutorialMgr.STATE.JUMP)
             {
                 if (Mgr == TutorialMgr.STATE.MARKER &&
-                    (Player.NowActionState() == Player.ACTION_STATE.NORMAL ||
+                    (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
                     m_btn.interactable = true;
@@ -90,7 +90,7 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
                Mgr == TutorialMgr.STATE.JUMP)
             {
                 if (Mgr == TutorialMgr.STATE.MARKER &&
-                    (Player.NowActionState() == Player.ACTION_STATE.NORMAL ||
+                    (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
                     m_btn.interactable = true;
@@ -128,7 +128,7 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
                Mgr == TutorialMgr.STATE.JUMP)
             {
                 if (Mgr == TutorialMgr.STATE.MARKER &&
-                    (Player.NowActionState() == Player.ACTION_STATE.NORMAL ||
+                    (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
                     m_btn.interactable = true;
@@ -170,7 +170,7 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
                Mgr == TutorialMgr.STATE.JUMP)
             {
                 if (Mgr == TutorialMgr.STATE.MARKER &&
-                    (Player.NowActionState() == Player.ACTION_STATE.NORMAL ||
+                    (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
                     m_btn.interactable = true;

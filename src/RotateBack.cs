@@ -110,7 +110,7 @@ public class RotateBack : ButtonBase
         // 右回転・左回転のボタンが押されたらボタンをアクティブ化
         // カメラ回転ボタンが押せなくならない範囲としてチュートリアルで待機状態に変更してもボタンを押せるようになる
         if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT ||
-            Stage1.GetInstance.State == Stage1.STAGE_STATE.WAIT)
+            Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL)
         {
             m_btn.interactable = true;
             m_btn.GetComponent<CanvasGroup>().alpha = 1.0f;
@@ -211,7 +211,7 @@ public class RotateBack : ButtonBase
         }
 
         // 回転中のステートであればボタンも非アクティブにする
-        if (Player.NowActionState() != Player.ACTION_STATE.NONE &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
             Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             m_btn.interactable = false;
@@ -248,7 +248,7 @@ public class RotateBack : ButtonBase
         }
 
         // 回転中のステートであればボタンも非アクティブにする
-        if (Player.NowActionState() != Player.ACTION_STATE.NONE &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
             Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             m_btn.interactable = false;
@@ -293,7 +293,7 @@ public class RotateBack : ButtonBase
         }
 
         // 回転中のステートであればボタンも非アクティブにする
-        if (Player.NowActionState() != Player.ACTION_STATE.NONE &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
             Player.NowActionState() != Player.ACTION_STATE.MOVE) 
         {
             m_btn.interactable = false;
@@ -302,7 +302,7 @@ public class RotateBack : ButtonBase
 
         // A new turn starts only while the stage is idle and no turn is in progress, so two clicks
         // cannot stack end rotations.
-        if (Stage1.GetInstance.State == Stage1.STAGE_STATE.NONE &&
+        if (Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL &&
             !m_rotateFlg)
         {
             SoundMgr.GetInstance.PlaySE("Main_SE_Rotation");

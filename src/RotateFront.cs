@@ -110,8 +110,8 @@ public class RotateFront : ButtonBase
 		}
 
 		//押せるように
-		if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.DEFAULT
-		|| Stage1.GetInstance.State == Stage1.STAGE_STATE.DEFAULT
+		if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT
+		|| Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL
 		)
 		{
 			m_btn.interactable = true;
@@ -197,7 +197,7 @@ public class RotateFront : ButtonBase
 
 		// Press and release only swap the sprite; the turn itself starts in PointerClick.
 		if (!m_btn.interactable) { return; }
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
@@ -227,7 +227,7 @@ public class RotateFront : ButtonBase
 		}
 
 		if (!m_btn.interactable) { return; }
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
@@ -267,12 +267,12 @@ public class RotateFront : ButtonBase
 			return;
 		}
 
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
 
-		if (Stage1.GetInstance.State == Stage1.STAGE_STATE.DEFAULT
+		if (Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL
       && !m_rotateFlg
   )
 		{

@@ -110,8 +110,8 @@ public class RotateLeft : ButtonBase
 		}
 
 		//押せるように
-		if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.DEFAULT
-		|| Stage1.GetInstance.State == Stage1.STAGE_STATE.DEFAULT
+		if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT
+		|| Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL
 		)
 		{
 			m_btn.interactable = true;
@@ -203,7 +203,7 @@ public class RotateLeft : ButtonBase
 		}
 
 		if (!m_btn.interactable) { return; }
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
@@ -234,7 +234,7 @@ public class RotateLeft : ButtonBase
 		}
 
 		if (!m_btn.interactable) { return; }
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
@@ -282,12 +282,12 @@ public class RotateLeft : ButtonBase
 			return;
 		}
 
-		if (Player.NowActionState() != Player.ACTION_STATE.DEFAULT
+		if (Player.NowActionState() != Player.ACTION_STATE.WAIT
 			&& Player.NowActionState() != Player.ACTION_STATE.MOVE
 			)
 		{ m_btn.interactable = false; return; }
 
-		if (Stage1.GetInstance.State == Stage1.STAGE_STATE.DEFAULT
+		if (Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL
 			&& !m_rotateFlg
 			)
 		{

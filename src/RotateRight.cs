@@ -117,7 +117,7 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
             m_btn.interactable = false;
             return;
         }
-        else if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.NORMAL || Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL)
+        else if (CameraMgr.GetInstance.State == CameraMgr.CAMERA_STATE.WAIT || Stage1.GetInstance.State == Stage1.STAGE_STATE.NORMAL)
         {
             m_btn.interactable = true;
             m_btn.GetComponent<CanvasGroup>().alpha = 1.0f;
@@ -218,7 +218,7 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
 
         // Pressing during any player action other than NORMAL or MOVE disables the button instead
         // of showing the pressed sprite.
-        if (Player.NowActionState() != Player.ACTION_STATE.NORMAL &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
                 Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             m_btn.interactable = false;
@@ -250,7 +250,7 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
         // ボタンが無効なら戻る.
         if (!m_btn.interactable) return;
 
-        if (Player.NowActionState() != Player.ACTION_STATE.NORMAL &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
                 Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             m_btn.interactable = false;
@@ -287,7 +287,7 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
         if (Player.NowActionState() == Player.ACTION_STATE.CLEAR || Player.NowActionState() == Player.ACTION_STATE.GAMEOVER) return;
 
         // 通常状態でなければ戻る.
-        if (Player.NowActionState() != Player.ACTION_STATE.NORMAL &&
+        if (Player.NowActionState() != Player.ACTION_STATE.WAIT &&
             Player.NowActionState() != Player.ACTION_STATE.MOVE)
         {
             m_btn.interactable = false;

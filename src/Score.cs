@@ -50,6 +50,12 @@ public class Score : MonoBehaviour
     {
         // ランキングを獲得する
         var data = UserData.GetInstance.GetRankingData( in_fileName, m_hiScoreId );
+        // An empty row keeps what it showed, as RankingText does; parsing it would throw and
+        // stop RankingRightBtn from filling the rows after it.
+        if( data == null || data.Length == 0 )
+        {
+            return;
+        }
 
         // 「,」を消す
         var num = -1;       // 「,」があればその位置が入る

@@ -161,7 +161,7 @@ public class Timer : MonoBehaviour {
                 color.a = 0.5f;
 
                 if (TutorialMgr.STATE.MARKER == state) {
-                    if (Player.ACTION_STATE.IDLE == Player.NowActionState() ||
+                    if (Player.ACTION_STATE.WAIT == Player.NowActionState() ||
                         Player.ACTION_STATE.MOVE == Player.NowActionState()) {
                         // During the MARKER step the timer returns to full alpha while the player
                         // is idle or moving.

@@ -1,0 +1,226 @@
+// The host example: it does Unity's part for the game's scripts on the plain stand-in. It builds
+// each scene the game loads, boots into LogoScene, runs frames at 60 per second of game time and
+// reads typed commands from standard input (see README.md).
+using System;
+using System.Globalization;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+
+static class Program
+{
+    static void Main()
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+        Scenes.Register();
+        Runtime.SceneLoaded += name => Console.WriteLine("[Scene] " + name);
+        Runtime.Boot(typeof(SceneMgr).Assembly, "LogoScene");
+        Step();
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] a = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0 || a[0].StartsWith("#"))
+            {
+                continue;
+            }
+            try
+            {
+                if (!Command(a, line))
+                {
+                    return;
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+            }
+        }
+    }
+
+    static bool Command(string[] a, string line)
+    {
+        switch (a[0])
+        {
+            case "wait":
+                Frames((int)(float.Parse(a[1]) * 60));
+                break;
+            case "tap":
+                Vector2 p = Point(a[1] + " " + a[2]);
+                Runtime.QueueTouches(new[] { Touch(p, Vector2.zero, TouchPhase.Began) }, new[] { Touch(p, Vector2.zero, TouchPhase.Ended) });
+                Frames(3);
+                break;
+            case "swipe":
+                Swipe(a[1] + " " + a[2]);
+                break;
+            case "click":
+                Click(a[1]);
+                break;
+            case "type":
+                // type PATH TEXT: the text as typed after one blank, "\t" for a tab.
+                int at = line.IndexOf(a[1]) + a[1].Length + 1;
+                Find(a[1]).GetComponent<Text>().text = at < line.Length ? line.Substring(at).Replace("\\t", "\t") : string.Empty;
+                break;
+            case "show":
+                Show(a[1]);
+                break;
+            case "scene":
+                Fade.LoadScene(a[1]);
+                break;
+            case "quit":
+                return false;
+            default:
+                Console.WriteLine("unknown command: " + a[0]);
+                break;
+        }
+        return true;
+    }
+
+    // One frame; a frame waits while a web request the game yields on is in flight.
+    static void Step()
+    {
+        while (Runtime.Waiting)
+        {
+            Thread.Sleep(2);
+        }
+        Runtime.Frame();
+    }
+
+    static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            Step();
+        }
+    }
+
+    static Vector2 Point(string s)
+    {
+        string[] xy = s.Split(' ');
+        return new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+    }
+
+    static Touch Touch(Vector2 pos, Vector2 delta, TouchPhase phase)
+    {
+        Touch t = new Touch();
+        t.fingerId = 0;
+        t.position = pos;
+        t.deltaPosition = delta;
+        t.phase = phase;
+        return t;
+    }
+
+    // swipe X1 Y1 X2 Y2: down, twenty moves over a third of a second, up.
+    static void Swipe(string line)
+    {
+        string[] v = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Vector2 from = Point(v[0] + " " + v[1]);
+        Vector2 to = Point(v[2] + " " + v[3]);
+        const int steps = 20;
+        Touch[][] frames = new Touch[steps + 2][];
+        frames[0] = new[] { Touch(from, Vector2.zero, TouchPhase.Began) };
+        Vector2 step = new Vector2((to.x - from.x) / steps, (to.y - from.y) / steps);
+        for (int i = 1; i <= steps; i++)
+        {
+            frames[i] = new[] { Touch(new Vector2(from.x + step.x * i, from.y + step.y * i), step, TouchPhase.Moved) };
+        }
+        frames[steps + 1] = new[] { Touch(to, Vector2.zero, TouchPhase.Ended) };
+        Runtime.QueueTouches(frames);
+        Frames(steps + 4);
+    }
+
+    // click PATH: PointerDown, PointerUp and PointerClick, as the button's EventTrigger calls
+    // them; a button hidden by its canvas or behind the closed fade takes no click.
+    static void Click(string path)
+    {
+        GameObject button = Find(path);
+        if (button == null || !button.activeInHierarchy || !Shown(button.transform)
+            || GameObject.Find("FadeCanvas/FadeImage").GetComponent<Image>().raycastTarget)
+        {
+            Console.WriteLine("click: " + path + " takes no click");
+            return;
+        }
+        Component[] targets = Build.Triggers.TryGetValue(button, out MonoBehaviour target)
+            ? new Component[] { target } : button.GetComponents<MonoBehaviour>();
+        foreach (string method in new[] { "PointerDown", "PointerUp", "PointerClick" })
+        {
+            foreach (Component c in targets)
+            {
+                c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public)?.Invoke(c, null);
+            }
+        }
+        Frames(2);
+    }
+
+    static bool Shown(Transform t)
+    {
+        for (; t != null; t = t.parent)
+        {
+            Canvas canvas = t.GetComponent<Canvas>();
+            if (canvas != null && !canvas.enabled)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    // An object by its path, inactive ones too below the first active one found.
+    static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        for (int cut = path.LastIndexOf('/'); go == null && cut > 0; cut = path.LastIndexOf('/', cut - 1))
+        {
+            GameObject parent = GameObject.Find(path.Substring(0, cut));
+            Transform child = parent == null ? null : parent.transform.Find(path.Substring(cut + 1));
+            go = child == null ? null : child.gameObject;
+        }
+        return go;
+    }
+
+    // show PATH: active, text, sprite, alpha, color and enabled of what is there.
+    static void Show(string path)
+    {
+        GameObject go = Find(path);
+        if (go == null)
+        {
+            Console.WriteLine(path + ": not found");
+            return;
+        }
+        string s = path + ": active=" + go.activeInHierarchy;
+        Text text = go.GetComponent<Text>();
+        Image image = go.GetComponent<Image>();
+        CanvasGroup group = go.GetComponent<CanvasGroup>();
+        Canvas canvas = go.GetComponent<Canvas>();
+        Button button = go.GetComponent<Button>();
+        if (text != null)
+        {
+            s += " text=\"" + text.text.Replace("\n", "\\n") + "\" color=" + Color(text.color) + " enabled=" + text.enabled;
+        }
+        if (image != null)
+        {
+            s += " sprite=" + (image.sprite == null ? "none" : image.sprite.name) + " enabled=" + image.enabled + " color=" + Color(image.color);
+        }
+        if (group != null)
+        {
+            s += " alpha=" + group.alpha.ToString("0.00");
+        }
+        if (canvas != null)
+        {
+            s += " canvas=" + canvas.enabled;
+        }
+        if (button != null)
+        {
+            s += " interactable=" + button.interactable;
+        }
+        Console.WriteLine(s);
+    }
+
+    static string Color(Color c)
+    {
+        return "(" + c.r.ToString("0.00") + "," + c.g.ToString("0.00") + "," + c.b.ToString("0.00") + "," + c.a.ToString("0.00") + ")";
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// UserData's saved data, in this process: the only test here that touches PlayerPrefs and the
+/// managers' statics.
+/// </summary>
+public class SavedDataTests
+{
+    [Fact]
+    public void FirstRunDefaultsThenOnlyALowerTimeAndTheOptionInPlace()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Host.NewDataDir());
+        Scenes.Managers();
+        UserData u = UserData.GetInstance;
+
+        Assert.False(u.EnableFile());
+        Assert.Equal(1, u.GetOptionData("SE"));
+        Assert.Equal(1, u.GetOptionData("BGM"));
+        Assert.Equal(1, u.GetOptionData("Camera"));
+        Assert.Equal(5999.99f, u.BestScore("stage3"));
+        Assert.Equal(StageMgr.STATE.UNLOCK, StageMgr.GetInstance.GetState(0));
+        Assert.Equal(StageMgr.STATE.LOCK, StageMgr.GetInstance.GetState(1));
+        Assert.True(TutorialMgr.GetInstance.Tutorial);
+
+        u.SaveBestScore("stage1", 80.5f);
+        u.SaveBestScore("stage1", 90f);
+        u.UpdateBestScore("stage1", 85f);
+        Assert.Equal(80.5f, u.BestScore("stage1"));
+        u.UpdateBestScore("stage1", 70f);
+        Assert.Equal(70f, u.BestScore("stage1"));
+
+        u.SetOptionData("BGM", 0);
+        Assert.Equal(0, u.GetOptionData("BGM"));
+        Assert.Equal("SE=1\nBGM=0\nCamera=1\n", PlayerPrefs.GetString("optionData"));
+
+        u.SaveUserId(7);
+        u.SaveUserId(9);
+        Assert.True(u.EnableFile());
+        Assert.Equal("7", PlayerPrefs.GetString(UserData.FILE_ID));
+    }
+}
