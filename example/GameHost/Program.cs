@@ -67,6 +67,9 @@ static class Program
             case "show":
                 Show(a[1]);
                 break;
+            case "sound":
+                Sound();
+                break;
             case "scene":
                 Fade.LoadScene(a[1]);
                 break;
@@ -143,7 +146,7 @@ static class Program
             Console.WriteLine("click: " + path + " takes no click");
             return;
         }
-        Component[] targets = Build.Triggers.TryGetValue(button, out MonoBehaviour target)
+        Component[] targets = Builder.Triggers.TryGetValue(button, out MonoBehaviour target)
             ? new Component[] { target } : button.GetComponents<MonoBehaviour>();
         foreach (string method in new[] { "PointerDown", "PointerUp", "PointerClick" })
         {
@@ -217,6 +220,21 @@ static class Program
             s += " interactable=" + button.interactable;
         }
         Console.WriteLine(s);
+    }
+
+    // sound: the BGM source's clip, what the SE sources play, and the mixer's volumes.
+    static void Sound()
+    {
+        AudioSource[] sources = SoundMgr.GetInstance.gameObject.GetComponents<AudioSource>();
+        string s = "sound: BGM=" + (sources[0].clip == null ? "none" : sources[0].clip.name) + " playing=" + sources[0].isPlaying + " SE=";
+        for (int i = 1; i < sources.Length; i++)
+        {
+            s += sources[i].isPlaying ? sources[i].clip.name + "," : string.Empty;
+        }
+        UnityEngine.Audio.AudioMixer mixer = Resources.Load("Sounds/SoundMixer") as UnityEngine.Audio.AudioMixer;
+        mixer.GetFloat("BGMVolume", out float bgm);
+        mixer.GetFloat("SEVolume", out float se);
+        Console.WriteLine(s + " BGMVolume=" + bgm + " SEVolume=" + se);
     }
 
     static string Color(Color c)

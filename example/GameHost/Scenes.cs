@@ -2,7 +2,7 @@
 // DebugScene: only the objects, paths, components and [SerializeField] values the scripts use.
 using UnityEngine;
 using UnityEngine.UI;
-using static Build;
+using static Builder;
 
 public static class Scenes
 {
