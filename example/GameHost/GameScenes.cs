@@ -15,7 +15,7 @@ static class GameScenes
         Prefabs.Register();
     }
 
-    // The four rotate buttons (side in the script's sprite names, script type, rect); their
+    // The four rotate buttons (side as in the script's sprite names, script, position); their
     // scripts sit on the canvas, as the buttons are hidden between uses while a turn goes on.
     static readonly (string side, Type script, float x, float y)[] s_rotateButtons =
     {
@@ -23,7 +23,7 @@ static class GameScenes
         ("Right", typeof(RotateRight), 660f, 400f), ("Back", typeof(RotateBack), 840f, 400f),
     };
 
-    // The result counters (object name, row).
+    // The result counters, top to bottom.
     static readonly string[] s_counters = { "ClearTimeCanvas", "EmblemBornasCanvas", "FinalScoreCanvas", "MyRecordCanvas" };
 
     static void Game()
@@ -58,7 +58,6 @@ static class GameScenes
         PauseButton pause = Hud(baseCanvas.transform);
         Set(pause, "m_backGroundImage", Pause(baseCanvas.transform));
         Messages(baseCanvas.transform);
-        DebugProbe.Attach(); // TEMP
 
         if (TutorialMgr.GetInstance.Tutorial)
         {
@@ -82,7 +81,6 @@ static class GameScenes
         MapRotateButton map = Btn<MapRotateButton>("MapRotateButton", canvas, 840, 180, 180, 180, null, null,
             "m_RotationSprite", "m_RotationPushSprite", "m_BackSprite", "m_BackPushSprite");
         map.gameObject.AddComponent<CanvasGroup>();
-        map.GetComponent<Image>().sprite = map.m_RotationSprite;
         foreach (var (side, script, x, y) in s_rotateButtons)
         {
             string name = "Rotate" + side + "Button";
@@ -203,7 +201,7 @@ static class GameScenes
     }
 
     // A button and its script, on host (its EventTrigger calling it) or on the button itself: the
-    // button's image in the field named image, and a sprite for each sprite field.
+    // button's image in the field named image, a sprite for each sprite field, the first shown.
     static T Btn<T>(string name, Transform parent, float x, float y, float w, float h, GameObject host = null, string image = null, params string[] sprites) where T : MonoBehaviour
     {
         return (T)Btn(typeof(T), name, parent, x, y, w, h, host, image, sprites);
@@ -220,6 +218,10 @@ static class GameScenes
         foreach (string field in sprites)
         {
             Set(s, field, Sprite(name + field));
+        }
+        if (sprites.Length > 0)
+        {
+            button.GetComponent<Image>().sprite = Sprite(name + sprites[0]);
         }
         if (host != null)
         {

@@ -32,8 +32,8 @@ static class Prefabs
             string s = "stage" + n;
             Runtime.RegisterPrefab($"Models/Stage/{s}/{s}Prefab", Stage(s + "Prefab"));
             Runtime.RegisterPrefab($"Models/Stage/{s}/{s}ColPrefab", StageCol(s + "ColPrefab"));
-            Runtime.RegisterPrefab($"Models/Stage/{s}/{s}_BackGround_Prefab", Plain(s + "_BackGround_Prefab", typeof(MeshRenderer)));
-            Runtime.RegisterPrefab($"Models/Stage/{s}/{s}_Particle", Plain(s + "_Particle", typeof(ParticleSystem)));
+            Runtime.RegisterPrefab($"Models/Stage/{s}/{s}_BackGround_Prefab", Obj(s + "_BackGround_Prefab"));
+            Runtime.RegisterPrefab($"Models/Stage/{s}/{s}_Particle", Obj(s + "_Particle"));
         }
         Runtime.RegisterPrefab("Models/Player/player_Prefab3", Player("player_Prefab3"));
         Runtime.RegisterPrefab("Models/Player/player_Prefab", Player("player_Prefab"));
@@ -109,7 +109,7 @@ static class Prefabs
     // The stage model with its locators on the floor (y = 0).
     static GameObject Stage(string name)
     {
-        GameObject stage = Plain(name, typeof(MeshRenderer), typeof(Stage1));
+        GameObject stage = Plain(name, typeof(Stage1));
         foreach (var (locator, x, z) in s_locators)
         {
             Obj(locator, stage.transform).transform.localPosition = new Vector3(x, 0f, z);
@@ -117,15 +117,24 @@ static class Prefabs
         return stage;
     }
 
-    // The stage's collision: a 9 x 9 floor, 1 thick, its top at y = 0, on the "Stage" layer.
+    // The stage's collision on the "Stage" layer: a 9 x 9 floor, 1 thick, its top at y = 0; stage
+    // 1 also has a wall on the floor's +x edge, which the tutorial's left turn lays down as the
+    // floor the player lands on.
     static GameObject StageCol(string name)
     {
         GameObject col = Obj(name);
-        GameObject floor = Obj("Floor", col.transform);
-        floor.layer = LayerMask.NameToLayer("Stage");
-        BoxCollider box = floor.AddComponent<BoxCollider>();
-        box.center = new Vector3(0f, -0.5f, 0f);
-        box.size = new Vector3(9f, 1f, 9f);
+        foreach (var (part, center, size) in new[] { ("Floor", new Vector3(0f, -0.5f, 0f), new Vector3(9f, 1f, 9f)), ("Wall", new Vector3(5f, 3.5f, 0f), new Vector3(1f, 9f, 9f)) })
+        {
+            if (part == "Wall" && name != "stage1ColPrefab")
+            {
+                continue;
+            }
+            GameObject o = Obj(part, col.transform);
+            o.layer = LayerMask.NameToLayer("Stage");
+            BoxCollider box = o.AddComponent<BoxCollider>();
+            box.center = center;
+            box.size = size;
+        }
         return col;
     }
 
@@ -135,7 +144,6 @@ static class Prefabs
     static GameObject Player(string name)
     {
         GameObject player = Obj(name);
-        player.tag = "Player";
         player.AddComponent<Player>();
         player.AddComponent<Rigidbody>();
         SphereCollider contact = player.AddComponent<SphereCollider>();

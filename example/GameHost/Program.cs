@@ -56,8 +56,11 @@ static class Program
             case "swipe":
                 Swipe(a[1] + " " + a[2]);
                 break;
+            case "twist":
+                Twist(a[1] + " " + a[2]);
+                break;
             case "click":
-                Click(a[1]);
+                Click(line.Trim().Substring(6));
                 break;
             case "type":
                 // type PATH TEXT: the text as typed after one blank, "\t" for a tab.
@@ -65,7 +68,7 @@ static class Program
                 Find(a[1]).GetComponent<Text>().text = at < line.Length ? line.Substring(at).Replace("\\t", "\t") : string.Empty;
                 break;
             case "show":
-                Show(a[1]);
+                Show(line.Trim().Substring(5));
                 break;
             case "sound":
                 Sound();
@@ -135,6 +138,35 @@ static class Program
         Frames(steps + 4);
     }
 
+    // twist CX CY R DEG: fingers 0 and 1 at the two ends of a circle's diameter, turning DEG
+    // degrees in twenty moves.
+    static void Twist(string line)
+    {
+        float[] v = Array.ConvertAll(line.Split(' ', StringSplitOptions.RemoveEmptyEntries), float.Parse);
+        Vector2 At(float deg, int finger)
+        {
+            float rad = deg * (float)Math.PI / 180f, side = finger == 0 ? 1 : -1;
+            return new Vector2(v[0] + side * v[2] * (float)Math.Cos(rad), v[1] + side * v[2] * (float)Math.Sin(rad));
+        }
+        Touch Finger(int id, float deg, float from, TouchPhase phase)
+        {
+            Touch t = Touch(At(deg, id), phase == TouchPhase.Moved ? At(deg, id) - At(from, id) : Vector2.zero, phase);
+            t.fingerId = id;
+            return t;
+        }
+        const int steps = 20;
+        Touch[][] frames = new Touch[steps + 2][];
+        frames[0] = new[] { Finger(0, 0, 0, TouchPhase.Began), Finger(1, 0, 0, TouchPhase.Began) };
+        for (int i = 1; i <= steps; i++)
+        {
+            float from = v[3] * (i - 1) / steps, to = v[3] * i / steps;
+            frames[i] = new[] { Finger(0, to, from, TouchPhase.Moved), Finger(1, to, from, TouchPhase.Moved) };
+        }
+        frames[steps + 1] = new[] { Finger(0, v[3], v[3], TouchPhase.Ended), Finger(1, v[3], v[3], TouchPhase.Ended) };
+        Runtime.QueueTouches(frames);
+        Frames(steps + 4);
+    }
+
     // click PATH: PointerDown, PointerUp and PointerClick, as the button's EventTrigger calls
     // them; a button hidden by its canvas or behind the closed fade takes no click.
     static void Click(string path)
@@ -194,6 +226,11 @@ static class Program
             return;
         }
         string s = path + ": active=" + go.activeInHierarchy;
+        if (!(go.transform is RectTransform))
+        {
+            Vector3 p = go.transform.position, e = go.transform.eulerAngles;
+            s += " pos=" + Vec(p) + " rot=" + Vec(e);
+        }
         Text text = go.GetComponent<Text>();
         Image image = go.GetComponent<Image>();
         CanvasGroup group = go.GetComponent<CanvasGroup>();
@@ -235,6 +272,11 @@ static class Program
         mixer.GetFloat("BGMVolume", out float bgm);
         mixer.GetFloat("SEVolume", out float se);
         Console.WriteLine(s + " BGMVolume=" + bgm + " SEVolume=" + se);
+    }
+
+    static string Vec(Vector3 v)
+    {
+        return "(" + v.x.ToString("0.00") + "," + v.y.ToString("0.00") + "," + v.z.ToString("0.00") + ")";
     }
 
     static string Color(Color c)

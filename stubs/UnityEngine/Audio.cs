@@ -23,7 +23,19 @@ namespace UnityEngine
         float m_time;
         [NonSerialized] List<float> m_oneShots;
 
-        public AudioClip clip { get; set; }
+        AudioClip m_clip;
+
+        // Another clip stops what Play started, as in Unity.
+        public AudioClip clip
+        {
+            get => m_clip;
+            set
+            {
+                if (value != m_clip) { m_playing = false; m_time = 0f; }
+                m_clip = value;
+            }
+        }
+
         public bool loop { get; set; }
         public bool playOnAwake { get; set; } = true;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }

@@ -49,13 +49,14 @@ namespace UnityEngine
             if (value) Runtime.Wake(this);
         }
 
-        // Name, or a path "a/b/c" from a root; active objects only.
+        // Name, or a path "a/b/c" whose first object may be anywhere ("/a/b/c": a root), as in
+        // Unity; active objects only.
         public static GameObject Find(string name)
         {
             if (name.Contains('/'))
             {
                 string[] parts = name.Trim('/').Split('/');
-                foreach (GameObject root in Runtime.Roots())
+                foreach (GameObject root in name.StartsWith('/') ? Runtime.Roots() : Runtime.SceneObjects())
                 {
                     if (root.m_name != parts[0] || !root.activeInHierarchy) continue;
                     Transform t = root.m_transform;

@@ -239,7 +239,7 @@ namespace UnityEngine
             if (!source) throw new ArgumentException("The Object you want to instantiate is null or not a GameObject or Component.");
             var map = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(source, null, map);
-            copy.m_name = source.m_name + " (Clone)";
+            copy.m_name = source.m_name + "(Clone)";
             foreach (var pair in map)
             {
                 if (pair.Key is Component from && pair.Value is Component to)
