@@ -43,8 +43,9 @@ public class RankingJobTests
         host.Send("wait 6\ntap 540 500\ntype " + Field + " Hanako\n" + Entry + Confirm + "wait 1\nshow " + Dialog + "ErrorBGImage");
         host.WaitFor("ErrorBGImage: active=True");
         using var server = new Host.Server(port);
-        host.Send("click " + Dialog + "ErrorBGImage/ReConnectButton\nwait 1\nshow " + Dialog + "CompleteDialogBGImage");
+        host.Send("click " + Dialog + "ErrorBGImage/ReConnectButton\nwait 1\nshow " + Dialog + "CompleteDialogBGImage\nclick " + Dialog + "CloseButton\nshow " + Dialog.TrimEnd('/'));
         string o = host.Close();
+        Assert.Contains("RegisterCanvas: active=False", o);
         Assert.Contains("接続エラー", o);
         Assert.Contains("再接続完了", o);
         Assert.Contains("CompleteDialogBGImage: active=True", o);

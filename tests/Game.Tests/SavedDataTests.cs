@@ -8,11 +8,15 @@ using Xunit;
 /// </summary>
 public class SavedDataTests
 {
-    [Fact]
-    public void FirstRunDefaultsThenOnlyALowerTimeAndTheOptionInPlace()
+    static SavedDataTests()
     {
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Host.NewDataDir());
         Scenes.Managers();
+    }
+
+    [Fact]
+    public void FirstRunDefaultsThenOnlyALowerTimeAndTheOptionInPlace()
+    {
         UserData u = UserData.GetInstance;
 
         Assert.False(u.EnableFile());
@@ -39,5 +43,17 @@ public class SavedDataTests
         u.SaveUserId(9);
         Assert.True(u.EnableFile());
         Assert.Equal("7", PlayerPrefs.GetString(UserData.FILE_ID));
+    }
+
+    [Fact]
+    public void RankingRowsAreTheLinesOfTheirStageAndEmptyPastTheLast()
+    {
+        UserData u = UserData.GetInstance;
+        u.SetRankingData("2,Hanako,70.25\n1,Taro,80.5\n", 0);
+        u.SetRankingData(string.Empty, 1);
+        Assert.Equal("2,Hanako,70.25", u.GetRankingData("stage1", 0));
+        Assert.Equal("1,Taro,80.5", u.GetRankingData("stage1", 1));
+        Assert.Equal(string.Empty, u.GetRankingData("stage1", 2));
+        Assert.Equal(string.Empty, u.GetRankingData("stage2", 0));
     }
 }
