@@ -108,6 +108,8 @@ public class TouchMgr : MonoBehaviour {
 					break;
 
 				case TouchPhase.Ended:
+				case TouchPhase.Canceled:
+					// A cancelled finger ends as a lifted one does.
 					// Once slot 0 is nulled here, s is written back into slot 0 below, so only
 					// slot 1 ends up cleared.
 					if( i == 0 ) {
@@ -177,8 +179,11 @@ public class TouchMgr : MonoBehaviour {
 						break;
 
 					case TouchPhase.Ended:
-						// Reads slot i without a null check, so an Ended touch needs a filled slot
-						// at that index.
+						// A finger that no slot holds, such as the second finger after the first
+						// lifted, has nothing to end.
+						if( !state[i].HasValue ) {
+							break;
+						}
 						TOUCH_STATE s2 = state[i].Value;
 
 						if( i == 0 ) {

@@ -59,6 +59,11 @@ static class Program
             case "twist":
                 Twist(a[1] + " " + a[2]);
                 break;
+            case "touch":
+                // touch F PHASE X Y[, F PHASE X Y]: one frame holding these fingers.
+                Runtime.QueueTouches(Array.ConvertAll(line.Trim().Substring(6).Split(','), Finger));
+                Frames(1);
+                break;
             case "click":
                 Click(line.Trim().Substring(6));
                 break;
@@ -116,6 +121,14 @@ static class Program
         t.position = pos;
         t.deltaPosition = delta;
         t.phase = phase;
+        return t;
+    }
+
+    static Touch Finger(string s)
+    {
+        string[] v = s.Trim().Split(' ');
+        Touch t = Touch(Point(v[2] + " " + v[3]), Vector2.zero, Enum.Parse<TouchPhase>(v[1]));
+        t.fingerId = int.Parse(v[0]);
         return t;
     }
 

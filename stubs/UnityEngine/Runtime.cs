@@ -420,6 +420,7 @@ namespace UnityEngine
         Moved = 1,
         Stationary = 2,
         Ended = 3,
+        Canceled = 4,
     }
 
     public struct Touch

@@ -43,6 +43,18 @@ public class StartJobTests
     }
 
     [Fact]
+    public void TheTitleTapStillWorksAfterTheFirstFingerLiftsFirstOrATouchIsCancelled()
+    {
+        const string dialog = "TitleCanvas/RegisterCanvas/DialogBGImage";
+        string o = Host.Run("wait 6\ntouch 0 Began 540 500, 1 Began 700 900\ntouch 0 Ended 540 500, 1 Stationary 700 900\ntouch 1 Stationary 700 900\n"
+            + "touch 1 Ended 700 900\nclick TitleCanvas/RegisterCanvas/CloseButton\ntouch 0 Began 540 500\ntouch 0 Canceled 540 500\nwait 0.1\n"
+            + "click TitleCanvas/RegisterCanvas/CloseButton\nshow " + dialog + "\ntap 540 500\nshow " + dialog);
+        Assert.DoesNotContain("Exception", o);
+        Assert.Contains(dialog + ": active=False", o);
+        Assert.Contains(dialog + ": active=True", o);
+    }
+
+    [Fact]
     public void HomeOptionsAreSavedAndApplied()
     {
         string dir = Host.SavedUser();
