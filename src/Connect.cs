@@ -30,6 +30,8 @@ public class Connect : MonoBehaviour
 
     // ランキング更新終了したか
     private bool m_updateFlg = false;
+    // 受け取ったステージのランキング数
+    private int m_rankingCnt = 0;
 
     /// <summary>
     /// The instance is found by the ConnectMgr object name and kept across scenes; the getter and
@@ -146,9 +148,10 @@ public class Connect : MonoBehaviour
         m_instance.m_error = false;
         m_instance.m_connecting = false;
         m_instance.m_connected = false;
-        // UpdateComplete starts false here and turns true only when the stage-5 ranking fetch
-        // succeeds.
+        // UpdateComplete starts false here and turns true only when all five ranking fetches
+        // have succeeded.
         m_instance.m_updateFlg = false;
+        m_instance.m_rankingCnt = 0;
 
         // Update送信
         var setRanking = StartCoroutine( SetRanking( in_param, in_no ) );
@@ -259,7 +262,7 @@ public class Connect : MonoBehaviour
                 UserData.GetInstance.SetRankingData( ans, in_no );
 
                 // 更新が終わったかどうか判断する変数
-                if( in_no == 4 )
+                if( ++m_instance.m_rankingCnt == 5 )
                 {
                     m_instance.m_updateFlg = true;
                 }

@@ -164,7 +164,8 @@ public class Control : MonoBehaviour
             euler.y = 0.0f;
             Player.GetInstance.transform.Rotate(euler);
 
-            // The speed depends on frame time: 4.8 at 60 fps and 2.4 at 30 fps.
+            // Called from Player.FixedUpdate, where Time.deltaTime is the fixed step (0.02 s), so
+            // the speed is 4.0 whatever the frame rate.
             float speed = 12.0f / (150.0f * Time.deltaTime);
 
             Vector3 positiontmp = Player.GetInstance.GetPos();

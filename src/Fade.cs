@@ -180,6 +180,7 @@ public class Fade : MonoBehaviour {
 
         // Change the state to close the image
         m_instance.m_state = STATE.CLOSING;
+        m_instance.m_loadingImageCnt = 0;
 
         // The fade runs on Time.deltaTime, so the time scale is restored, or the fade would stall
         // when paused at 0.

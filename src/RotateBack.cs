@@ -45,10 +45,10 @@ public class RotateBack : ButtonBase
         // Slots 2 and 3 are filled from prefabs 4 and 3; the order only matters for loops that
         // walk the whole array.
         m_tutoGoal = new TutorialGoal[4];
-        m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1").GetComponent<TutorialGoal>();
-        m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2").GetComponent<TutorialGoal>();
-        m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4").GetComponent<TutorialGoal>();
-        m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3").GetComponent<TutorialGoal>();
+        m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3")?.GetComponent<TutorialGoal>();
     }
 
     // Update is called once per frame

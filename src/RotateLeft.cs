@@ -48,10 +48,10 @@ public class RotateLeft : ButtonBase
 		m_rotateFlg = false;
 		m_count = 0.0f;
 		m_tutoGoal = new TutorialGoal[4];
-		m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1").GetComponent<TutorialGoal>();
-		m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2").GetComponent<TutorialGoal>();
-		m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4").GetComponent<TutorialGoal>();
-		m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3").GetComponent<TutorialGoal>();
+		m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1")?.GetComponent<TutorialGoal>();
+		m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2")?.GetComponent<TutorialGoal>();
+		m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4")?.GetComponent<TutorialGoal>();
+		m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3")?.GetComponent<TutorialGoal>();
 	}
 	//===============================================
 	//初期化(ここまで)

@@ -69,12 +69,12 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
 
         m_tutoGoal = new TutorialGoal[4];
 
-        // Slot order is 1, 2, 4, 3 by object name. Each Find must succeed or GetComponent throws,
-        // so these four objects must exist in every scene using this script.
-        m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1").GetComponent<TutorialGoal>();
-        m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2").GetComponent<TutorialGoal>();
-        m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4").GetComponent<TutorialGoal>();
-        m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3").GetComponent<TutorialGoal>();
+        // Slot order is 1, 2, 4, 3 by object name. A goal missing from the scene leaves its slot
+        // null, which the loops skip.
+        m_tutoGoal[0] = GameObject.Find("TutoGoalPrefab1")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[1] = GameObject.Find("TutoGoalPrefab2")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[2] = GameObject.Find("TutoGoalPrefab4")?.GetComponent<TutorialGoal>();
+        m_tutoGoal[3] = GameObject.Find("TutoGoalPrefab3")?.GetComponent<TutorialGoal>();
     }
 
     private void Update()

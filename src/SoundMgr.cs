@@ -156,9 +156,8 @@ public class SoundMgr : MonoBehaviour
 				break;
 			}
 		}
-		// A stolen busy source replays its own current clip, not in_fileName, since the clip is
-		// only swapped on idle sources.
-		m_seAudioSource[num].PlayOneShot(m_seAudioSource[num].clip);
+		// A stolen busy source keeps its clip and plays in_fileName over it.
+		m_seAudioSource[num].PlayOneShot(m_seList[in_fileName]);
 
 		return true;
 	}

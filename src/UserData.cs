@@ -125,9 +125,8 @@ public class UserData : MonoBehaviour
 				m_instance.m_rankingData [i] = string.Empty;
 			}
 
-			// Unlike the getter, this checks the name key, so the two first-run tests can
-			// disagree.
-			if (!PlayerPrefs.HasKey (FILE_NAME)) {
+			// Like the getter, this checks the id key, which the else branch parses.
+			if (!PlayerPrefs.HasKey (FILE_ID)) {
 				m_instance.userName = "あなた" + '\n';
 				PlayerPrefs.SetString (FILE_NAME, m_instance.userName);
 
