@@ -204,8 +204,8 @@ public class Connect : MonoBehaviour
                     // 送ってreturn で返ってくるランキングデータをUserDataに渡す
                     var formData = new List<IMultipartFormSection>();
                     formData.Add( new MultipartFormDataSection( "stage", stage ) );
-                    // Each concurrent fetch resets and writes the shared error and connection
-                    // flags, so they reflect whichever request finished last.
+                    // The concurrent fetches share the error and connection flags; a failed one
+                    // leaves the error set for the others.
                     StartCoroutine( GetRankingData( formData, i ) );
                 }
             }
@@ -256,7 +256,7 @@ public class Connect : MonoBehaviour
             }
             else
             {
-                m_instance.m_error = false;
+                // An earlier stage's failure stays in the error flag.
 
                 // レスポンス内容を取得。
                 UserData.GetInstance.SetRankingData( ans, in_no );
