@@ -13,7 +13,7 @@ public class Control : MonoBehaviour
 	private static Control m_instance = null;
 
     /// <summary>フラグ　ジャンプ・落下アニメーションを終了した時に一度だけtrue</summary>
-    private bool m_tmpflg = false;
+    private bool m_descentFlg = false;
     /// <summary>フラグ　ジャンプ時に使用</summary>
     private bool m_jump = false;
     /// <summary>フラグ　落下時に使用</summary>
@@ -119,7 +119,7 @@ public class Control : MonoBehaviour
     /// </summary>
     private void Start()
     {
-        m_tmpflg = false;
+        m_descentFlg = false;
         m_jump = false;
         m_fall = false;
     }
@@ -243,9 +243,9 @@ public class Control : MonoBehaviour
 
         Vector3 position = Player.GetInstance.GetComponent<Rigidbody>().position;
 
-        // Arrival is judged in XZ only, within 0.1. m_tmpflg, set once descending starts, stops
+        // Arrival is judged in XZ only, within 0.1. m_descentFlg, set once descending starts, stops
         // this from firing again.
-        if (!m_tmpflg && position.x >= in_targetPos.x - 0.1f && position.x <= in_targetPos.x + 0.1f
+        if (!m_descentFlg && position.x >= in_targetPos.x - 0.1f && position.x <= in_targetPos.x + 0.1f
                 && position.z >= in_targetPos.z - 0.1f && position.z <= in_targetPos.z + 0.1f)
         {
             Player.SetAnime("IsDescent");
@@ -279,16 +279,16 @@ public class Control : MonoBehaviour
         // Drops horizontal velocity and keeps vertical, so the descent goes straight down.
         m_instance.m_playerRigidbody.velocity = new Vector3(0.0f, m_instance.m_playerRigidbody.velocity.y, 0.0f);
 
-        m_tmpflg = true;
+        m_descentFlg = true;
 
         Vector3 position = Player.GetInstance.GetPos();
 
-        Vector3 out_hit;
-        Vector3 out_normal;
+        Vector3 hitPos;
+        Vector3 hitNormal;
 
         Ray ray = new Ray(position, Vector3.down);
 
-        if (RayColl.Ray(ray, out out_hit, out out_normal))
+        if (RayColl.Ray(ray, out hitPos, out hitNormal))
         {
             // The capsule is placed at the first ray hit only once per fall. Later hits do not
             // move it, and the flag clears on landing.
@@ -297,7 +297,7 @@ public class Control : MonoBehaviour
                 if (!m_instance.m_jump)
                 {
                     //フォールカプセルの座標をレイと当たった位置にする
-                    m_instance.m_fallCapsuleColObj.transform.position = out_hit;
+                    m_instance.m_fallCapsuleColObj.transform.position = hitPos;
 
                     m_instance.m_passingFlg = true;
                 }
@@ -332,8 +332,8 @@ public class Control : MonoBehaviour
             m_instance.m_fallCapsuleColRB.velocity = Vector3.zero;
 
             // Landing counts when the ground hit is within 0.1 of the player's height.
-            if (out_hit.y + 0.1f >= position.y
-                && out_hit.y - 0.1f <= position.y)
+            if (hitPos.y + 0.1f >= position.y
+                && hitPos.y - 0.1f <= position.y)
             {
                 m_jump = false;
                 m_instance.m_passingFlg = false;
@@ -356,13 +356,13 @@ public class Control : MonoBehaviour
     /// </summary>
     public void LandingAction()
     {
-        Player.GetInstance.CapsuleColRadius2();
+        Player.GetInstance.ExpandingCapsuleCollider();
 
         // Landing ends once the animator reaches Wait. All jump and fall flags reset and the stage
         // returns to NORMAL.
         if (Player.CurrentAnimatorStateInfo().IsName("Wait"))
         {
-            m_tmpflg = false;
+            m_descentFlg = false;
             m_fall = false;
             Player.FallFlg = false;
             Player.WaitAction();
@@ -390,19 +390,17 @@ public class Control : MonoBehaviour
     /// <param name="in_height">最大到達高さ</param>
     private void ShootFixedHeight(Vector3 in_targetPos, float in_height)
     {
-        // maxHeightToEnd receives the rise time and startToMaxheight the fall time. Only their sum
-        // is used, so the order does not matter.
-        float maxHeightToEnd = CalculateTimeFromStartToMaxHeight(in_height);
-        float startToMaxheight = CalculateTimeFromMaxHeightToEnd(in_targetPos, in_height);
+        float startToMaxHeight = CalculateTimeFromStartToMaxHeight(in_height);
+        float maxHeightToEnd = CalculateTimeFromMaxHeightToEnd(in_targetPos, in_height);
 
         // Gives up only when both times are zero. A target above the apex still flies, using the
         // rise time alone.
-        if (maxHeightToEnd <= 0.0f && startToMaxheight <= 0.0f)
+        if (startToMaxHeight <= 0.0f && maxHeightToEnd <= 0.0f)
         {
             return;
         }
 
-        float timetmp = maxHeightToEnd + startToMaxheight;
+        float timetmp = startToMaxHeight + maxHeightToEnd;
 
         //タイムを固定で飛ばす関数へ
         ShootFixedTime(in_targetPos, timetmp);
@@ -482,7 +480,7 @@ public class Control : MonoBehaviour
 
         Vector3 shootVector = ConvertVectorToVector3(v0, angle, in_targetPos);
 
-        InstantiateShootObject(shootVector);
+        AddShootForce(shootVector);
     }
 
     /// <summary>
@@ -498,16 +496,16 @@ public class Control : MonoBehaviour
         float x = vectorTmp.x;
         float y = vectorTmp.y;
 
-        float sqrt = x * x + y * y;
+        float sqrSpeed = x * x + y * y;
 
-        if (sqrt <= 0.0f)
+        if (sqrSpeed <= 0.0f)
         {
             return 0.0f;
         }
 
-        float angle = Mathf.Sqrt(sqrt);
+        float speed = Mathf.Sqrt(sqrSpeed);
 
-        return angle;
+        return speed;
     }
 
     /// <summary>
@@ -527,15 +525,13 @@ public class Control : MonoBehaviour
         Vector2 targetPos = new Vector2(in_targetPos.x, in_targetPos.z);
         float distance = Vector2.Distance(targetPos, position);
 
-        float distanceHorizontal = distance;
-
         float g = -Physics.gravity.y;
 
         float positionY = m_instance.m_playerRigidbody.position.y;
         float targetPositionY = in_targetPos.y;
         float time = in_time;
 
-        float x = distanceHorizontal / time;
+        float x = distance / time;
         // Vertical launch speed from y = vy*t - g*t*t/2. For start y 0, target y -2, t 0.797 and g
         // 9.81, this is -2.509 + 3.909, so vy is about 1.40, which rises exactly the 0.1 apex
         // height.
@@ -594,7 +590,7 @@ public class Control : MonoBehaviour
     /// ベクトルの力をプレイヤーにかける
     /// </summary>
     /// <param name="in_shootVector">XYZベクトル</param>
-    private void InstantiateShootObject(Vector3 in_shootVector)
+    private void AddShootForce(Vector3 in_shootVector)
     {
         // Scaling by mass makes the impulse change the velocity by exactly shootVector, whatever
         // the mass.

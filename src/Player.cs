@@ -769,7 +769,7 @@ public class Player : MonoBehaviour
         Vector3 pos = m_instance.transform.position;
 
         // 左、後、右、前のレイ
-        Vector3 hitPos, hitPosMarker;
+        Vector3 hitPos, hitNormal;
         // There are NUM − 1 = 4 rays, one for each of LEFT..BACK. The DIRECTION probe gets no ray.
         Ray[] rays = new Ray[(int)COL_NO.NUM - 1];
         rays[(int)COL_NO.LEFT] = new Ray(pos, Vector3.left);
@@ -778,14 +778,14 @@ public class Player : MonoBehaviour
         rays[(int)COL_NO.BACK] = new Ray(pos, Vector3.back);
 
         // ステージのタグ
-        string stageTag = "Stage";
+        string stageLayerName = "Stage";
 
         // Ray i pairs with m_moveCol[i]. The rays run along world axes, not the player's facing,
         // which matches the world-axis probe offsets set in FixedUpdate.
         for (int i = 0; i < (int)COL_NO.NUM - 1; i++)
         {
 
-            if (RayColl.Ray(rays[i], stageTag, out hitPos, out hitPosMarker))
+            if (RayColl.Ray(rays[i], stageLayerName, out hitPos, out hitNormal))
             {
                 // マーカーまでの距離
                 Vector3 dis = m_instance.m_moveCol[i].transform.position - m_instance.transform.position;
@@ -1118,7 +1118,7 @@ public class Player : MonoBehaviour
 
         // The radius follows the animation's progress. Example: normalizedTime 0.6 gives a radius
         // of 0.3.
-        sc.radius = progress * 0.5f;
+        sc.radius = progress * EXPANDING_SIZE;
 
         // 半径が既定サイズを超えたら
         if (sc.radius >= EXPANDING_SIZE)
@@ -1137,7 +1137,7 @@ public class Player : MonoBehaviour
         m_instance.m_capsuleCol.radius = in_radius;
     }
 
-    public void CapsuleColRadius2()
+    public void ExpandingCapsuleCollider()
     {
             // 着地のアニメーションならば
         if (m_instance.m_animator.GetCurrentAnimatorStateInfo(0).IsName("Landing"))
@@ -1150,7 +1150,7 @@ public class Player : MonoBehaviour
     /// <summary>
     /// This returns the singleton's current capsule radius.
     /// </summary>
-    public float CapsuleRa
+    public float CapsuleRadius
     {
         get
         {
