@@ -123,7 +123,7 @@ public class CameraMgr : MonoBehaviour {
 
         // Runs two passes. Touch 0 is handled on both passes, while i only selects which finger's
         // MOVE may trigger the two-finger roll.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < TouchMgr.TOUCH_MAX; i++)
         {
             // With no touch, the tap flag is cleared and pushed to Marker and MoveCol. continue
             // skips the roll check.
@@ -244,11 +244,9 @@ public class CameraMgr : MonoBehaviour {
                 // camera, shows it, and advances the tutorial to the two-finger ROTATE step.
                 if (TutorialMgr.GetInstance.Tutorial && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MOVE_END)
                 {
-                    Quaternion q = Quaternion.identity;
                     Quaternion angle = Camera.main.transform.rotation;
-                    q = angle;
                     GameObject objBg = GameObject.Find("TutorialBG");
-                    objBg.transform.rotation = q;
+                    objBg.transform.rotation = angle;
                     objBg.transform.Find("TutorialBGSprite").GetComponent<SpriteRenderer>().enabled = true;
                     TutorialCanvas.SetActive("TutorialBGImage3", true);
                     TutorialMgr.GetInstance.TutoState = TutorialMgr.STATE.ROTATE;
@@ -296,9 +294,9 @@ public class CameraMgr : MonoBehaviour {
                                     //アイコン展開中だったら回さない
                                     if (!MapRotateButton.GetUnfold())
                                     {
-                                        // AnglarDiff is applied in degrees about the rig's local Z
+                                        // AngularDiff is applied in degrees about the rig's local Z
                                         // axis.
-                                        m_instance.transform.Rotate(0, 0, TouchMgr.AnglarDiff, Space.Self);
+                                        m_instance.transform.Rotate(0, 0, TouchMgr.AngularDiff, Space.Self);
                                         TutorialMgr.GetInstance.TutoState = TutorialMgr.STATE.ROTATE_END;
                                         TutorialCanvas.SetActive("TutorialBGImage3", false);
                                         GameObject objBg = GameObject.Find("TutorialBG");
@@ -311,7 +309,7 @@ public class CameraMgr : MonoBehaviour {
                                     //アイコン展開中だったら回さない
                                     if (!MapRotateButton.GetUnfold())
                                     {
-                                        m_instance.transform.Rotate(0, 0, TouchMgr.AnglarDiff, Space.Self);
+                                        m_instance.transform.Rotate(0, 0, TouchMgr.AngularDiff, Space.Self);
                                     }
                                 }
                             }
@@ -322,7 +320,7 @@ public class CameraMgr : MonoBehaviour {
                             //アイコン展開中だったら回さない
                             if (!MapRotateButton.GetUnfold())
                             {
-                                m_instance.transform.Rotate(0, 0, TouchMgr.AnglarDiff, Space.Self);
+                                m_instance.transform.Rotate(0, 0, TouchMgr.AngularDiff, Space.Self);
                             }
                         }
                     }
@@ -357,9 +355,9 @@ public class CameraMgr : MonoBehaviour {
                         {
                             // At 0.1 degrees per unit of delta, a horizontal delta of 30 orbits 3°
                             // about the camera's up axis, times m_invert.
-                            float rad = m_instance.m_moveDir.x * 0.1f;
+                            float angle = m_instance.m_moveDir.x * 0.1f;
                             Vector3 axis = m_instance.m_camera.transform.up;
-                            m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                            m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                             m_instance.m_oldTouch.x = m_instance.m_nowTouch.x;
 
                             TutorialCanvas.SetActive("TutorialBGImage2", false);
@@ -369,9 +367,9 @@ public class CameraMgr : MonoBehaviour {
                         }
                         else if (chkTouch)
                         {
-                            float rad = m_instance.m_moveDir.x * 0.1f;
+                            float angle = m_instance.m_moveDir.x * 0.1f;
                             Vector3 axis = m_instance.m_camera.transform.up;
-                            m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                            m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                             m_instance.m_oldTouch.x = m_instance.m_nowTouch.x;
 
                             // In these states the tutorial background follows the camera's
@@ -385,9 +383,9 @@ public class CameraMgr : MonoBehaviour {
                     }
                     else
                     {
-                        float rad = m_instance.m_moveDir.x * 0.1f;
+                        float angle = m_instance.m_moveDir.x * 0.1f;
                         Vector3 axis = m_instance.m_camera.transform.up;
-                        m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                        m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                         m_instance.m_oldTouch.x = m_instance.m_nowTouch.x;
                     }
                 }
@@ -415,9 +413,9 @@ public class CameraMgr : MonoBehaviour {
                         {
                             // Y is negated. With m_invert 1, a vertical delta of 20 orbits -2°
                             // about the camera's right axis.
-                            float rad = -m_instance.m_moveDir.y * 0.1f;
+                            float angle = -m_instance.m_moveDir.y * 0.1f;
                             Vector3 axis = m_instance.m_camera.transform.right;
-                            m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                            m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                             m_instance.m_oldTouch.y = m_instance.m_nowTouch.y;
 
                             TutorialCanvas.SetActive("TutorialBGImage2", false);
@@ -427,9 +425,9 @@ public class CameraMgr : MonoBehaviour {
                         }
                         else if (chkTouch)
                         {
-                            float rad = -m_instance.m_moveDir.y * 0.1f;
+                            float angle = -m_instance.m_moveDir.y * 0.1f;
                             Vector3 axis = m_instance.m_camera.transform.right;
-                            m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                            m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                             m_instance.m_oldTouch.y = m_instance.m_nowTouch.y;
 
                             if (state == TutorialMgr.STATE.ROTATE || state == TutorialMgr.STATE.MAP_ROTATE)
@@ -441,9 +439,9 @@ public class CameraMgr : MonoBehaviour {
                     }
                     else
                     {
-                        float rad = -m_instance.m_moveDir.y * 0.1f;
+                        float angle = -m_instance.m_moveDir.y * 0.1f;
                         Vector3 axis = m_instance.m_camera.transform.right;
-                        m_instance.transform.RotateAround(Vector3.zero, axis, rad * m_instance.m_invert); //1フレーム目の移動量
+                        m_instance.transform.RotateAround(Vector3.zero, axis, angle * m_instance.m_invert); //1フレーム目の移動量
                         m_instance.m_oldTouch.y = m_instance.m_nowTouch.y;
                     }
                 }

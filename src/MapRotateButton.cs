@@ -382,8 +382,8 @@ public class MapRotateButton : ButtonBase
             // matching angle, so the two halves must stay in the same order.
             for (int i = 0; i < 6; i++)
             {
-                Vector3 a = vecQua[i] - camera.GetPos();
-                float magnitude = a.magnitude;
+                Vector3 offset = vecQua[i] - camera.GetPos();
+                float magnitude = offset.magnitude;
                 if (magnitude < difference)
                 {
                     difference = magnitude;

@@ -11,9 +11,9 @@ public class Marker : MonoBehaviour {
 	public static Marker GetInstance{
 		get{
 			if (m_instance == null) {
-				Object obj = Resources.Load("Models/Marker/Player_MoveMaker_Prefab", typeof(Object)) as Object;
-				GameObject mk = Instantiate(obj) as GameObject;
-				m_instance = mk.GetComponent<Marker>();
+				Object obj = Resources.Load("Models/Marker/Player_MoveMaker_Prefab", typeof(Object));
+				GameObject markerObj = Instantiate(obj) as GameObject;
+				m_instance = markerObj.GetComponent<Marker>();
 			}
 
 			return m_instance;
@@ -24,12 +24,11 @@ public class Marker : MonoBehaviour {
 
 	void Start () {
 		if(m_instance == null){
-			Object obj = Resources.Load("Models/Marker/Player_MoveMaker_Prefab", typeof(Object)) as Object;
-			GameObject mk = Instantiate(obj) as GameObject;
-			m_instance = mk.GetComponent<Marker>();
+			Object obj = Resources.Load("Models/Marker/Player_MoveMaker_Prefab", typeof(Object));
+			GameObject markerObj = Instantiate(obj) as GameObject;
+			m_instance = markerObj.GetComponent<Marker>();
 		}
-		Vector3 pos = new Vector3 (0.0f, 0.0f, 0.0f);
-		transform.position = pos;
+		transform.position = new Vector3 (0.0f, 0.0f, 0.0f);
 
 		m_RayFlg = false;
 		m_enable = false;
@@ -70,8 +69,8 @@ public class Marker : MonoBehaviour {
 			return;
 		}
 			
-		bool CameraMoveFlg = CameraMgr.GetInstance.State != CameraMgr.CAMERA_STATE.MOVE;
-		if (m_RayFlg == true && CameraMoveFlg) {
+		bool cameraNotMovingFlg = CameraMgr.GetInstance.State != CameraMgr.CAMERA_STATE.MOVE;
+		if (m_RayFlg == true && cameraNotMovingFlg) {
 			Vector3 rayHitPos = new Vector3 (0.0f, 0.0f, 0.0f);
 			Vector3 normal = new Vector3 (0.0f, 0.0f, 0.0f);
 			Vector3 gravity = Physics.gravity; //重力を取得
@@ -110,23 +109,23 @@ public class Marker : MonoBehaviour {
 			} else {
 				// A hit just over 0.4 up to 0.5 above the player, or more than 0.4 below, needs a
 				// clear line to the player and ground beneath it within 0.4 of the tapped height.
-				Vector3 hightpos = rayHitPos;
-				hightpos.y = Player.GetInstance.GetPos().y + 0.2f;
+				Vector3 heightPos = rayHitPos;
+				heightPos.y = Player.GetInstance.GetPos().y + 0.2f;
 				{
-					Vector3 dir = Player.GetInstance.GetPos()- hightpos;
-					Ray ray = new Ray(hightpos, dir);
+					Vector3 dir = Player.GetInstance.GetPos()- heightPos;
+					Ray ray = new Ray(heightPos, dir);
 					Vector3 stageHitPos;
 					Vector3 stageNormal;
 					if(RayColl.Ray(ray, "Stage", out stageHitPos, out stageNormal) == true){
-						Vector3 subpos = stageHitPos - hightpos;
-						float a = subpos.magnitude;
-						float b = dir.magnitude;
-						a = Mathf.Abs (a);
-						b = Mathf.Abs (b);
+						Vector3 subpos = stageHitPos - heightPos;
+						float stageHitDistance = subpos.magnitude;
+						float playerDistance = dir.magnitude;
+						stageHitDistance = Mathf.Abs (stageHitDistance);
+						playerDistance = Mathf.Abs (playerDistance);
 						// The stage hit lying farther away than the player means no stage geometry
 						// stands between the point and the player.
-						if(b < a){
-							ray = new Ray(hightpos, Vector3.down);
+						if(playerDistance < stageHitDistance){
+							ray = new Ray(heightPos, Vector3.down);
 							if(RayColl.Ray (ray, out stageHitPos, out stageNormal)){
 								if((stageHitPos.y <= rayHitPos.y + 0.4f) && (stageHitPos.y >= rayHitPos.y - 0.4f)){
 									if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_START) {
@@ -141,7 +140,7 @@ public class Marker : MonoBehaviour {
 							}
 						}
 					} else {
-						ray = new Ray(hightpos, Vector3.down);
+						ray = new Ray(heightPos, Vector3.down);
 						if(RayColl.Ray (ray, out stageHitPos, out stageNormal)){
 							if((stageHitPos.y <= rayHitPos.y + 0.4f) && (stageHitPos.y >= rayHitPos.y - 0.4f)){
 								if (TutorialMgr.GetInstance.Tutorial == true && TutorialMgr.GetInstance.TutoState == TutorialMgr.STATE.MARKER_START) {

@@ -79,10 +79,10 @@ public class MoveCol : MonoBehaviour
 
         if (m_judgement)
         {
-            Vector3 cameraPos = transform.position;
-            Vector3 cameraDir = Vector3.down;
+            Vector3 rayOrigin = transform.position;
+            Vector3 rayDirection = Vector3.down;
 
-            Ray ray = new Ray(cameraPos, cameraDir);
+            Ray ray = new Ray(rayOrigin, rayDirection);
             Vector3 hitPos = Vector3.zero;
             Vector3 hitNormal = Vector3.zero;
 
@@ -321,10 +321,10 @@ public class MoveCol : MonoBehaviour
         if (Player.NowActionState() == Player.ACTION_STATE.WAIT
             && Stage1.GetInstance.State != Stage1.STAGE_STATE.ROTATE)
         {
-            Vector3 cameraPos = transform.position;
-            Vector3 cameraDir = Vector3.down;
+            Vector3 rayOrigin = transform.position;
+            Vector3 rayDirection = Vector3.down;
 
-            Ray ray = new Ray(cameraPos, cameraDir);
+            Ray ray = new Ray(rayOrigin, rayDirection);
             Vector3 hitPos = Vector3.zero;
             Vector3 hitNormal = Vector3.zero;
 

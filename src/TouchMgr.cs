@@ -9,28 +9,28 @@ public class TouchMgr : MonoBehaviour {
 	static Vector2 m_nowTouch;
 	static Vector2[] m_deltaTouch;
 	static Vector2 m_oldTouch;
-	static float m_anglarDiff;
+	static float m_angularDiff;
 	static bool m_margin;
 
 	// Use this for initialization
 	void Start () {
-		state = new TOUCH_STATE?[2];
+		state = new TOUCH_STATE?[TOUCH_MAX];
 
-		for( int i = 0; i < 2; i++ ) {
+		for( int i = 0; i < TOUCH_MAX; i++ ) {
 			state[i] = null;
 			state[i] = null;
 		}
 
 		m_nowTouch = Vector2.zero;
-        m_deltaTouch = new Vector2[2];
+        m_deltaTouch = new Vector2[TOUCH_MAX];
 
-		for( int i = 0; i < 2; i++ ) {
+		for( int i = 0; i < TOUCH_MAX; i++ ) {
 			m_deltaTouch[i] = new Vector2();
 			m_deltaTouch[i] = Vector2.zero;
         }
 
         m_oldTouch = Vector2.zero;
-        m_anglarDiff = 0;
+        m_angularDiff = 0;
 		m_margin = true;
 	}
 
@@ -102,7 +102,7 @@ public class TouchMgr : MonoBehaviour {
 							// Atan2 seam can jump by about 360.
 							float angleDiff = oldAngle - angle;
 							float angleDiffDeg = angleDiff * Mathf.Rad2Deg;
-							m_anglarDiff = angleDiffDeg;
+							m_angularDiff = angleDiffDeg;
 						}
 					}
 					break;
@@ -194,8 +194,8 @@ public class TouchMgr : MonoBehaviour {
 
 							state[0] = s2;
 
-							//指が離れたのでi=2で終わらせてOK
-                            i = 2;
+							//指が離れたのでi=TOUCH_MAXで終わらせてOK
+                            i = TOUCH_MAX;
 						}
 						break;
 				}
@@ -226,15 +226,13 @@ public class TouchMgr : MonoBehaviour {
     //指X座標の取得
     public static float GetTouchX()
     {
-        TOUCH_STATE tmp = state[0].Value;
-        return tmp.pos.x;
+        return state[0].Value.pos.x;
     }
 
     //指Y座標の取得
     public static float GetTouchY()
     {
-        TOUCH_STATE tmp = state[0].Value;
-        return tmp.pos.y;
+        return state[0].Value.pos.y;
     }
 
     //指DeltaX座標の取得
@@ -252,9 +250,9 @@ public class TouchMgr : MonoBehaviour {
         get { return m_margin; }
     }
 
-    public static float AnglarDiff
+    public static float AngularDiff
     {
-        get { return m_anglarDiff; }
+        get { return m_angularDiff; }
     }
 
 	public const int TOUCH_MAX = 2;
