@@ -212,7 +212,7 @@ public class Connect : MonoBehaviour
         }
     }
 
-    public IEnumerator GetRankingData( List<IMultipartFormSection> in_stageId, int in_no )
+    public IEnumerator GetRankingData( List<IMultipartFormSection> in_formData, int in_no )
     {
         // 初期化
         m_instance.m_error = false;
@@ -220,17 +220,17 @@ public class Connect : MonoBehaviour
         m_instance.m_connected = false;
 
         // 送信開始
-        var getranking = StartCoroutine( GetRanking( in_stageId, in_no ) );
+        var getranking = StartCoroutine( GetRanking( in_formData, in_no ) );
         yield return getranking;
     }
     /// <summary>
     /// ランキングを受け取る
     /// </summary>
-    /// <param name="in_stageId"></param>
+    /// <param name="in_formData"></param>
     /// <returns></returns>
-    private IEnumerator GetRanking( List<IMultipartFormSection> in_stageId, int in_no )
+    private IEnumerator GetRanking( List<IMultipartFormSection> in_formData, int in_no )
     {
-        var www = UnityWebRequest.Post( GET_RANKING_URL, in_stageId );
+        var www = UnityWebRequest.Post( GET_RANKING_URL, in_formData );
         www.downloadHandler = new DownloadHandlerBuffer();
         www.timeout = TIME_OUT;
 

@@ -15,7 +15,7 @@ public class MesButton : ButtonBase,
     private static Text   m_text       = null; // テキスト
 
     private bool         m_openFlg  = false;  // スケールあけ切ったか判定
-    private bool         m_closeFLg = false;  // スケーリングが閉まったか判定
+    private bool         m_closeFlg = false;  // スケーリングが閉まったか判定
 
     /// <summary>
     /// m_clickFlg being true means the next line is due; Update shows one line and clears it, and a
@@ -36,10 +36,10 @@ public class MesButton : ButtonBase,
         // Nowはステージの番号を調べる
         m_nowStageNum = stageMgr.NowFileName;
 
-        var n = m_nowStageNum.IndexOf( "stage" );
+        var stageIndex = m_nowStageNum.IndexOf( "stage" );
         // The stage number is whatever follows "stage" in the file name, and it forms the message
         // id "S<number>_01-<count>".
-        m_nowStageNum = m_nowStageNum.Substring( n + 5 );
+        m_nowStageNum = m_nowStageNum.Substring( stageIndex + 5 );
 
 
         m_keyword = string.Empty;
@@ -124,24 +124,24 @@ public class MesButton : ButtonBase,
                         return;
                     }
                     // 会話
-                    var n1 = "Tuto_0" + TutorialMgr.GetInstance.TutoCnt + "-" + m_count.ToString();
+                    var tutoName = "Tuto_0" + TutorialMgr.GetInstance.TutoCnt + "-" + m_count.ToString();
 
                     // parseしたファイル 
-                    var text2 = Message.Read( n1 );
+                    var tutoText = Message.Read( tutoName );
 
                     // ,を消す
-                    text2 = text2.Replace( ",", "\n" );
+                    tutoText = tutoText.Replace( ",", "\n" );
 
                     // キーワード検索
-                    text2 = text2.Replace( "\\n", "\n" );
-                    int n2 = -1;
-                    n2 = text2.IndexOf( "\\0" );
+                    tutoText = tutoText.Replace( "\\n", "\n" );
+                    int markIndex = -1;
+                    markIndex = tutoText.IndexOf( "\\0" );
                     // 表にアウトプット
-                    m_text.text = text2.Substring( 0, n2 );
+                    m_text.text = tutoText.Substring( 0, markIndex );
 
-                    text2 = text2.Substring( 0, n2 + 4 );
-                    n2 = text2.IndexOf( "\\e" );
-                    if( n2 >= 0 )
+                    tutoText = tutoText.Substring( 0, markIndex + 4 );
+                    markIndex = tutoText.IndexOf( "\\e" );
+                    if( markIndex >= 0 )
                     {
                         m_keyword = "\\e";
                     }
@@ -216,13 +216,13 @@ public class MesButton : ButtonBase,
                 {
                     // チュートリアルのサイクルを進める
                     var state = TutorialMgr.GetInstance.TutoState;
-                    var b = false;
+                    var nextTuto = false;
 
                     // ディスクとか管理しているのでチュートリアル数を進める
-                    b = state == TutorialMgr.STATE.MOVE_START
+                    nextTuto = state == TutorialMgr.STATE.MOVE_START
                      || state == TutorialMgr.STATE.MAP_ROTATE_START
                      || state == TutorialMgr.STATE.P_BUTTON_START;
-                    if( b == true )
+                    if( nextTuto == true )
                     {
                         TutorialMgr.GetInstance.NextTutoCnt();
                     }

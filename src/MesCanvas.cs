@@ -158,8 +158,7 @@ public class MesCanvas : MonoBehaviour
                     // shown.
                     var goTutoBG = GameObject.Find( "TutorialBG" );
 
-                    var rot = Camera.main.transform.rotation;
-                    goTutoBG.transform.rotation = rot;
+                    goTutoBG.transform.rotation = Camera.main.transform.rotation;
 
                     var cTutoBG = goTutoBG.transform.Find( "TutorialBGSprite" ).GetComponent<SpriteRenderer>();
                     cTutoBG.enabled = true;
@@ -184,8 +183,7 @@ public class MesCanvas : MonoBehaviour
 
                     var goTutoBG2 = GameObject.Find( "TutorialBG" );
 
-                    var rot2 = Camera.main.transform.rotation;
-                    goTutoBG2.transform.rotation = rot2;
+                    goTutoBG2.transform.rotation = Camera.main.transform.rotation;
 
                     var cTutoBG2 = goTutoBG2.transform.Find( "TutorialBGSprite" ).GetComponent<SpriteRenderer>();
                     cTutoBG2.enabled = true;
@@ -195,8 +193,7 @@ public class MesCanvas : MonoBehaviour
                 case TutorialMgr.STATE.MAP_ROTATE_START:
                     var goTutoBG3 = GameObject.Find( "TutorialBG" );
 
-                    var rot3 = Camera.main.transform.rotation;
-                    goTutoBG3.transform.rotation = rot3;
+                    goTutoBG3.transform.rotation = Camera.main.transform.rotation;
 
                     var cTutoBG3 = goTutoBG3.transform.Find( "TutorialBGSprite" ).GetComponent<SpriteRenderer>();
                     cTutoBG3.enabled = true;

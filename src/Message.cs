@@ -15,15 +15,15 @@ public class Message : MonoBehaviour
         if( m_string == string.Empty || m_string == null )
         {
             m_csvFile = Resources.Load( "CSV/Message_Dialog" ) as TextAsset;
-            StringReader r = new StringReader( m_csvFile.text );
+            StringReader reader = new StringReader( m_csvFile.text );
             m_string = string.Empty;
 
-            while( r.Peek() > -1 ) 
+            while( reader.Peek() > -1 ) 
             { 
-                var th = r.ReadLine();
+                var line = reader.ReadLine();
                 // Lines are joined with no separator, so line breaks are lost and Read relies on
                 // the text's own markers.
-                m_string += th;
+                m_string += line;
             };
         }
     }
@@ -47,13 +47,13 @@ public class Message : MonoBehaviour
         if( m_string == string.Empty || m_string == null )
         {
             m_csvFile = Resources.Load( "CSV/Message_Dialog" ) as TextAsset;
-            StringReader r = new StringReader( m_csvFile.text );
+            StringReader reader = new StringReader( m_csvFile.text );
             m_string = string.Empty;
 
-            while( r.Peek() > -1 )
+            while( reader.Peek() > -1 )
             {
-                var th = r.ReadLine();
-                m_string += th;
+                var line = reader.ReadLine();
+                m_string += line;
             };
         }
     }
@@ -69,15 +69,15 @@ public class Message : MonoBehaviour
 
         // The result starts one character past the end of the first match of in_id; an id that is
         // a prefix of another, such as "-1" before "-10", can match the wrong entry.
-        var n = in_id.Length;
-        var _n = 0;
+        var idLength = in_id.Length;
+        var startIndex = 0;
         // A missing id gives -1, so the returned text begins at length characters in, not at an
         // error.
-        _n = s.IndexOf( in_id );
+        startIndex = s.IndexOf( in_id );
 
         // +1は改行分
-        _n += n + 1;
-        s = m_string.Substring( _n );
+        startIndex += idLength + 1;
+        s = m_string.Substring( startIndex );
 
         return s;
     }

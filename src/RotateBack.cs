@@ -62,18 +62,18 @@ public class RotateBack : ButtonBase
         TutorialMgr tutoMgr = TutorialMgr.GetInstance;
 
         // Outside the tutorial the state is INVALID, which lets the button work in normal play.
-        bool bBtnTrue = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
+        bool isEnableState = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END;
 
 
-        if (tutoMgr.Tutorial && !bBtnTrue)
+        if (tutoMgr.Tutorial && !isEnableState)
         {
             m_btn.interactable = false;
             return;
@@ -188,18 +188,18 @@ public class RotateBack : ButtonBase
     {
         TutorialMgr tutoMgr = TutorialMgr.GetInstance;
 
-        bool bBtnTrue = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
+        bool isEnableState = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END;
 
 
-        if (tutoMgr.Tutorial && !bBtnTrue)
+        if (tutoMgr.Tutorial && !isEnableState)
         {
             m_btn.interactable = false;
             return;
@@ -225,18 +225,18 @@ public class RotateBack : ButtonBase
     {
         TutorialMgr tutoMgr = TutorialMgr.GetInstance;
 
-        bool bBtnTrue = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
+        bool isEnableState = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END;
 
 
-        if (tutoMgr.Tutorial && !bBtnTrue)
+        if (tutoMgr.Tutorial && !isEnableState)
         {
             m_btn.interactable = false;
             return;
@@ -269,18 +269,18 @@ public class RotateBack : ButtonBase
 
         TutorialMgr tutoMgr = TutorialMgr.GetInstance;
 
-        bool bBtnTrue = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
+        bool isEnableState = tutoMgr.TutoState == TutorialMgr.STATE.INVALID;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END;
 
-        bBtnTrue = bBtnTrue ||
+        isEnableState = isEnableState ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
                     tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END;
 
 
-        if (tutoMgr.Tutorial && !bBtnTrue)
+        if (tutoMgr.Tutorial && !isEnableState)
         {
             m_btn.interactable = false;
             return;
@@ -313,11 +313,11 @@ public class RotateBack : ButtonBase
             Vector3 angle = CameraMgr.GetInstance.transform.eulerAngles;
             angle.x = 0;
             angle.z = 0;
-            Quaternion qu = Quaternion.Euler(angle);
+            Quaternion yawRotation = Quaternion.Euler(angle);
 
             // 90 degrees about that axis gives a quarter turn that tips the stage away from the
             // viewer; it is applied in world space on top of the current rotation.
-            rot = Quaternion.AngleAxis(90, qu * Vector3.right);
+            rot = Quaternion.AngleAxis(90, yawRotation * Vector3.right);
             m_startQua = Stage1.GetInstance.transform.rotation;
             m_endQua = rot * Stage1.GetInstance.transform.rotation;
 

@@ -33,15 +33,15 @@ public class RotateFront : ButtonBase
 	{
 		base.Start();
 
-		GameObject canvas = GameObject.Find(
+		GameObject buttonObj = GameObject.Find(
 			"BaseCanvas"
 			+ "/" + "Canvas"
 			+ "/" + "RotateFrontButton"
 			);
 
-		if (canvas != null)
+		if (buttonObj != null)
 		{
-			m_btn = canvas.GetComponent<Button>();
+			m_btn = buttonObj.GetComponent<Button>();
 			m_btn.gameObject.SetActive(false);
 		}
 

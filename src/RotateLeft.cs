@@ -33,15 +33,15 @@ public class RotateLeft : ButtonBase
 	{
 		base.Start();
 
-		GameObject canvas = GameObject.Find(
+		GameObject buttonObj = GameObject.Find(
 			"BaseCanvas"
 			+ "/" + "Canvas"
 			+ "/" + "RotateLeftButton"
 			);
 
-		if (canvas != null)
+		if (buttonObj != null)
 		{
-			m_btn = canvas.GetComponent<Button>();
+			m_btn = buttonObj.GetComponent<Button>();
 			m_btn.gameObject.SetActive(false);
 		}
 

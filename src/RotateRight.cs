@@ -84,15 +84,15 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
 
         // Outside the tutorial steps listed below, the button is forced non-interactable every
         // frame and nothing else in Update runs, including an in-progress rotation.
-        var Mgr = TutorialMgr.GetInstance;
+        var tutoMgr = TutorialMgr.GetInstance;
 
         // 操作ボタン説明中.
-        if (Mgr.Tutorial &&
-            !( Mgr.TutoState == TutorialMgr.STATE.INVALID ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_START ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_END))
+        if (tutoMgr.Tutorial &&
+            !( tutoMgr.TutoState == TutorialMgr.STATE.INVALID ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END))
         {
             m_btn.interactable = false;
             return;
@@ -199,15 +199,15 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
     /// </summary>
     public void PointerDown()
     {
-        var Mgr = TutorialMgr.GetInstance;
+        var tutoMgr = TutorialMgr.GetInstance;
 
         // 操作ボタン説明中.
-        if (Mgr.Tutorial &&
-            !(Mgr.TutoState == TutorialMgr.STATE.INVALID ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_START ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_END))
+        if (tutoMgr.Tutorial &&
+            !(tutoMgr.TutoState == TutorialMgr.STATE.INVALID ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END))
         {
             m_btn.interactable = false;
             return;
@@ -233,15 +233,15 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
     /// </summary>
     public void PointerUp()
     {
-        var Mgr = TutorialMgr.GetInstance;
+        var tutoMgr = TutorialMgr.GetInstance;
 
         // 操作ボタン説明中.
-        if (Mgr.Tutorial &&
-            !(Mgr.TutoState == TutorialMgr.STATE.INVALID ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
-            Mgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_START ||
-            Mgr.TutoState == TutorialMgr.STATE.JUMP_END))
+        if (tutoMgr.Tutorial &&
+            !(tutoMgr.TutoState == TutorialMgr.STATE.INVALID ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.P_BUTTON_END ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_START ||
+            tutoMgr.TutoState == TutorialMgr.STATE.JUMP_END))
         {
             m_btn.interactable = false;
             return;
@@ -299,20 +299,20 @@ public class RotateRight : ButtonBase, IPointerEnterHandler
         {
             SoundMgr.GetInstance.PlaySE("Main_SE_Rotation");
 
-            Quaternion q = Quaternion.identity;
+            Quaternion turnRotation = Quaternion.identity;
             // Only the camera's yaw is kept, so the axis is horizontal. Example: camera yaw 90
             // turns Vector3.back (0,0,-1) into (-1,0,0), and the stage turns 90 degrees about that
             // axis.
-            Vector3 camera_y = CameraMgr.GetInstance.transform.eulerAngles;
-            camera_y.x = 0.0f;
-            camera_y.z = 0.0f;
-            Quaternion qq = Quaternion.Euler(camera_y);
-            q = Quaternion.AngleAxis(90, qq * Vector3.back);
+            Vector3 cameraYaw = CameraMgr.GetInstance.transform.eulerAngles;
+            cameraYaw.x = 0.0f;
+            cameraYaw.z = 0.0f;
+            Quaternion yawRotation = Quaternion.Euler(cameraYaw);
+            turnRotation = Quaternion.AngleAxis(90, yawRotation * Vector3.back);
 
             m_startQua = Stage1.GetInstance.transform.rotation;
             // Pre-multiplying applies the turn in world space on top of the stage's current
             // rotation.
-            m_endQua = q * Stage1.GetInstance.transform.rotation;
+            m_endQua = turnRotation * Stage1.GetInstance.transform.rotation;
 
             m_rotateFlg = true;
 

@@ -189,8 +189,7 @@ public class UserData : MonoBehaviour
 	//　ベストスコアを取得
 	public float BestScore(string in_stageName)
 	{
-		float bestscore = ReadBestScore (in_stageName);
-		return bestscore;
+		return ReadBestScore (in_stageName);
 	}
 
 	//　指定のステージのベストスコア読み出し
@@ -323,8 +322,8 @@ public class UserData : MonoBehaviour
 	/// </summary>
 	public void UpdateBestScore(string in_stageName, float in_data)
 	{
-		float befoerData = ReadBestScore (in_stageName);
-		if (in_data < befoerData) {
+		float beforeData = ReadBestScore (in_stageName);
+		if (in_data < beforeData) {
 			PlayerPrefs.SetString (in_stageName, System.Convert.ToString (in_data));
 			PlayerPrefs.Save ();
 		}
