@@ -25,10 +25,8 @@ public class CameraBtn : ButtonBase,
     {
         base.Start();
 
-        var u = UserData.GetInstance;
-
         // ローカルデータの設定を受け取る
-        if( u.GetOptionData( "Camera" ) == 1 )
+        if( UserData.GetInstance.GetOptionData( "Camera" ) == 1 )
         {
             m_changeFlg = false;
             m_image.sprite = m_btnBeforeSprite;

@@ -99,7 +99,7 @@ public class Counter : MonoBehaviour
         m_image[1].sprite = m_numberSprite[minutes % 10];
         m_image[2].sprite = m_numberSprite[second / 10];
         m_image[3].sprite = m_numberSprite[second % 10];
-        int id = dotSecond / 100; m_image[4].sprite = m_numberSprite[id];
+        m_image[4].sprite = m_numberSprite[dotSecond / 100];
         dotSecond %= 100; dotSecond /= 10; m_image[5].sprite = m_numberSprite[dotSecond];
     }
 

@@ -40,10 +40,10 @@ public class EmblemMgr : MonoBehaviour {
                 m_instance.m_emblem = new Emblem[4];
 
                 // エンブレム4つ分のプレハブを読みこむ。
-                Object em1 = Resources.Load("Models/Emblem/Stage_Emblem1_Prefab", typeof(Emblem)) as Object;
-                Object em2 = Resources.Load("Models/Emblem/Stage_Emblem2_Prefab", typeof(Emblem)) as Object;
-                Object em3 = Resources.Load("Models/Emblem/Stage_Emblem3_Prefab", typeof(Emblem)) as Object;
-                Object em4 = Resources.Load("Models/Emblem/Stage_Emblem4_Prefab", typeof(Emblem)) as Object;
+                Object em1 = Resources.Load("Models/Emblem/Stage_Emblem1_Prefab", typeof(Emblem));
+                Object em2 = Resources.Load("Models/Emblem/Stage_Emblem2_Prefab", typeof(Emblem));
+                Object em3 = Resources.Load("Models/Emblem/Stage_Emblem3_Prefab", typeof(Emblem));
+                Object em4 = Resources.Load("Models/Emblem/Stage_Emblem4_Prefab", typeof(Emblem));
 
                 // エンブレムのクローンを作ってからエンブレムにアタッチ
                 m_instance.m_emblem[0] = Instantiate(em1) as Emblem;
@@ -88,10 +88,10 @@ public class EmblemMgr : MonoBehaviour {
             m_instance.m_emblem = new Emblem[4];
 
             // エンブレム4つ分のプレハブを読みこむ。
-            Object em1 = Resources.Load("Models/Emblem/Stage_Emblem1_Prefab", typeof(Emblem)) as Object;
-            Object em2 = Resources.Load("Models/Emblem/Stage_Emblem2_Prefab", typeof(Emblem)) as Object;
-            Object em3 = Resources.Load("Models/Emblem/Stage_Emblem3_Prefab", typeof(Emblem)) as Object;
-            Object em4 = Resources.Load("Models/Emblem/Stage_Emblem4_Prefab", typeof(Emblem)) as Object;
+            Object em1 = Resources.Load("Models/Emblem/Stage_Emblem1_Prefab", typeof(Emblem));
+            Object em2 = Resources.Load("Models/Emblem/Stage_Emblem2_Prefab", typeof(Emblem));
+            Object em3 = Resources.Load("Models/Emblem/Stage_Emblem3_Prefab", typeof(Emblem));
+            Object em4 = Resources.Load("Models/Emblem/Stage_Emblem4_Prefab", typeof(Emblem));
 
             // エンブレムのクローンを作ってからエンブレムにアタッチ
             m_instance.m_emblem[0] = Instantiate(em1) as Emblem;

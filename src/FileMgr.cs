@@ -20,11 +20,11 @@ public class FileMgr : MonoBehaviour {
     }
 
     // ファイルから読み込む
-    public static bool ReadFile(out string in_data, string in_fileName) {
+    public static bool ReadFile(out string out_data, string in_fileName) {
         // ファイルが存在していない場合は読み込めないので終了
         if (!System.IO.File.Exists(m_pathBase + in_fileName)) {
             // A missing file yields an empty string and false rather than an exception.
-            in_data = string.Empty;
+            out_data = string.Empty;
             return false;
         }
 
@@ -32,7 +32,7 @@ public class FileMgr : MonoBehaviour {
         byte[] bytes = System.IO.File.ReadAllBytes(m_pathBase + in_fileName);
 
         // バイトの配列を文字列に変換
-        in_data = ByteToString(bytes);
+        out_data = ByteToString(bytes);
         return true;
     }
 

@@ -64,7 +64,7 @@ public class GameClear : GameState
         if (!Fade.CompletedFadeIn()) { return; }
 
         // Bit 1 of the shared state is the clear flag; GameOver uses bit 2.
-        if ((m_state & 1) == 1)
+        if ((m_state & STATE.CLEAR) == STATE.CLEAR)
         {
             MyCanvas.UIOff();
             GameScene.timeScaleFlg = true;
@@ -106,7 +106,7 @@ public class GameClear : GameState
             if (m_tapToNext.enabled)
             {
                 // Only the first two touch slots are checked.
-                for (int i = 0; i < 2; ++i)
+                for (int i = 0; i < TouchMgr.TOUCH_MAX; ++i)
                 {
                     if (TouchMgr.Get(i) == null) { continue; }
 

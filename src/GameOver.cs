@@ -34,7 +34,7 @@ public class GameOver : GameState
         if (!Fade.CompletedFadeIn()) { return; }
 
         // Bit 2 of the shared state is the game-over flag; this runs every frame while it is set.
-        if ((m_state & 2) == 2)
+        if ((m_state & STATE.GAMEOVER) == STATE.GAMEOVER)
         {
             //チュートリアル中だったら
             if (TutorialMgr.GetInstance.Tutorial)

@@ -22,7 +22,7 @@ public class GameState : MonoBehaviour {
     /// </summary>
     public virtual void Start()
     {
-        m_state = 0;
+        m_state = STATE.NORMAL;
     }
 
     /// <summary>

@@ -39,21 +39,21 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
         // last set.
         if (TutorialMgr.GetInstance.Tutorial)
         {
-            var Mgr = TutorialMgr.GetInstance.TutoState;
+            var tutoState = TutorialMgr.GetInstance.TutoState;
             // Among the listed steps, only MARKER allows pause, and only while the player is
             // NORMAL or MOVE; any step not listed always allows it.
-            if(Mgr == TutorialMgr.STATE.INVALID ||
-               Mgr == TutorialMgr.STATE.MARKER_START ||
-               Mgr == TutorialMgr.STATE.MARKER ||
-               Mgr == TutorialMgr.STATE.MOVE ||
-               Mgr == TutorialMgr.STATE.ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_BUTTON ||
-               Mgr == TutorialMgr.STATE.JUMP)
+            if(tutoState == TutorialMgr.STATE.INVALID ||
+               tutoState == TutorialMgr.STATE.MARKER_START ||
+               tutoState == TutorialMgr.STATE.MARKER ||
+               tutoState == TutorialMgr.STATE.MOVE ||
+               tutoState == TutorialMgr.STATE.ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_BUTTON ||
+               tutoState == TutorialMgr.STATE.JUMP)
             {
-                if (Mgr == TutorialMgr.STATE.MARKER &&
+                if (tutoState == TutorialMgr.STATE.MARKER &&
                     (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
@@ -77,19 +77,19 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
     {
         if (TutorialMgr.GetInstance.Tutorial)
         {
-            var Mgr = TutorialMgr.GetInstance.TutoState;
-            if(Mgr == TutorialMgr.STATE.INVALID ||
-               Mgr == TutorialMgr.STATE.MARKER_START ||
-               Mgr == TutorialMgr.STATE.MARKER ||
-               Mgr == TutorialMgr.STATE.MOVE ||
-               Mgr == TutorialMgr.STATE.ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_BUTTON ||
-               Mgr == TutorialMgr.STATE.JUMP)
+            var tutoState = TutorialMgr.GetInstance.TutoState;
+            if(tutoState == TutorialMgr.STATE.INVALID ||
+               tutoState == TutorialMgr.STATE.MARKER_START ||
+               tutoState == TutorialMgr.STATE.MARKER ||
+               tutoState == TutorialMgr.STATE.MOVE ||
+               tutoState == TutorialMgr.STATE.ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_BUTTON ||
+               tutoState == TutorialMgr.STATE.JUMP)
             {
-                if (Mgr == TutorialMgr.STATE.MARKER &&
+                if (tutoState == TutorialMgr.STATE.MARKER &&
                     (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
@@ -115,19 +115,19 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
     {
         if (TutorialMgr.GetInstance.Tutorial)
         {
-            var Mgr = TutorialMgr.GetInstance.TutoState;
-            if(Mgr == TutorialMgr.STATE.INVALID ||
-               Mgr == TutorialMgr.STATE.MARKER_START ||
-               Mgr == TutorialMgr.STATE.MARKER ||
-               Mgr == TutorialMgr.STATE.MOVE ||
-               Mgr == TutorialMgr.STATE.ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_BUTTON ||
-               Mgr == TutorialMgr.STATE.JUMP)
+            var tutoState = TutorialMgr.GetInstance.TutoState;
+            if(tutoState == TutorialMgr.STATE.INVALID ||
+               tutoState == TutorialMgr.STATE.MARKER_START ||
+               tutoState == TutorialMgr.STATE.MARKER ||
+               tutoState == TutorialMgr.STATE.MOVE ||
+               tutoState == TutorialMgr.STATE.ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_BUTTON ||
+               tutoState == TutorialMgr.STATE.JUMP)
             {
-                if (Mgr == TutorialMgr.STATE.MARKER &&
+                if (tutoState == TutorialMgr.STATE.MARKER &&
                     (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {
@@ -157,19 +157,19 @@ public class PauseButton : ButtonBase , IPointerEnterHandler
 
         if (TutorialMgr.GetInstance.Tutorial)
         {
-            var Mgr = TutorialMgr.GetInstance.TutoState;
-            if(Mgr == TutorialMgr.STATE.INVALID ||
-               Mgr == TutorialMgr.STATE.MARKER_START ||
-               Mgr == TutorialMgr.STATE.MARKER ||
-               Mgr == TutorialMgr.STATE.MOVE ||
-               Mgr == TutorialMgr.STATE.ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_ROTATE ||
-               Mgr == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
-               Mgr == TutorialMgr.STATE.P_BUTTON ||
-               Mgr == TutorialMgr.STATE.JUMP)
+            var tutoState = TutorialMgr.GetInstance.TutoState;
+            if(tutoState == TutorialMgr.STATE.INVALID ||
+               tutoState == TutorialMgr.STATE.MARKER_START ||
+               tutoState == TutorialMgr.STATE.MARKER ||
+               tutoState == TutorialMgr.STATE.MOVE ||
+               tutoState == TutorialMgr.STATE.ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_ROTATE ||
+               tutoState == TutorialMgr.STATE.MAP_LEFT_ROTATE ||
+               tutoState == TutorialMgr.STATE.P_BUTTON ||
+               tutoState == TutorialMgr.STATE.JUMP)
             {
-                if (Mgr == TutorialMgr.STATE.MARKER &&
+                if (tutoState == TutorialMgr.STATE.MARKER &&
                     (Player.NowActionState() == Player.ACTION_STATE.WAIT ||
                     Player.NowActionState() == Player.ACTION_STATE.MOVE))
                 {

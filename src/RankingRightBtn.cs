@@ -16,12 +16,12 @@ public class RankingRightBtn : ButtonBase,
     [SerializeField] private Sprite m_btnPushSprite = null;
 
     private int m_backupId = 0;
-    private bool backupFlg = false;
+    private bool m_backupFlg = false;
 
     public override void Start()
     {
         base.Start();
-        backupFlg = false;
+        m_backupFlg = false;
     }
 
 
@@ -32,14 +32,14 @@ public class RankingRightBtn : ButtonBase,
             return;
         }
 
-        // backupFlg follows the RankingCanvas enabled state, flipping true when the canvas is
+        // m_backupFlg follows the RankingCanvas enabled state, flipping true when the canvas is
         // hidden and back to false when it is shown again.
-        if( backupFlg == false
+        if( m_backupFlg == false
         && GameObject.Find( "BaseCanvas/RankingCanvas" ).GetComponent<Canvas>().enabled == false ){
-            backupFlg = true;
-        } else if( backupFlg == true
+            m_backupFlg = true;
+        } else if( m_backupFlg == true
         && GameObject.Find( "BaseCanvas/RankingCanvas" ).GetComponent<Canvas>().enabled == true ){
-            backupFlg = false;
+            m_backupFlg = false;
         }
     }
 

@@ -43,20 +43,20 @@ public class RankingText : MonoBehaviour
 	    {
             return;
 	    }
-        var num = -1;   // 「,」があればその位置が入る
+        var commaIndex = -1;   // 「,」があればその位置が入る
         // 文字列が見つからなければ-1を返すので指定した文字が見つかった位置を探す
-        num = data.IndexOf( "," );
+        commaIndex = data.IndexOf( "," );
         var nameId = -1;    // 名前ID
         // If there is no comma, IndexOf returns -1 and Substring throws, so every entry must
         // contain at least two commas.
-        nameId = int.Parse( data.Substring( 0, num ) );
-        data = data.Substring( num + 1 );
+        nameId = int.Parse( data.Substring( 0, commaIndex ) );
+        data = data.Substring( commaIndex + 1 );
 
         // ランキング文字数判定（数値のみ）
-        num = data.IndexOf( "," );
+        commaIndex = data.IndexOf( "," );
 
         var text = string.Empty;    // 名前
-        text = data.Substring( 0, num );
+        text = data.Substring( 0, commaIndex );
 
         // 色決め（IDで判定）
         if( nameId == UserData.GetInstance.UserId )

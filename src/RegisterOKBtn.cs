@@ -28,10 +28,10 @@ public class RegisterOKBtn : ButtonBase, IPointerEnterHandler
 		m_btnImage.sprite = m_btnSprite;
 
 		//string名前取得
-		Text name = GameObject.Find("TitleCanvas/RegisterCanvas/DialogBGImage/DialogImage/InputField/Text").GetComponent<Text>();
+		Text inputText = GameObject.Find("TitleCanvas/RegisterCanvas/DialogBGImage/DialogImage/InputField/Text").GetComponent<Text>();
 
 		//名前入力してない時
-		if (name.text == null || name.text.Length == 0)
+		if (inputText.text == null || inputText.text.Length == 0)
 		{
 			return;
 		}

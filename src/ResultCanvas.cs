@@ -17,9 +17,9 @@ public class ResultCanvas : MonoBehaviour
     /// nothing if none matches. Awake must have run first.
     /// </summary>
     public static void SetActive(string in_name, bool in_flg) {
-        foreach(Transform canvas in m_canvas.transform) {
-            if (canvas.name == in_name) {
-                canvas.gameObject.SetActive(in_flg);
+        foreach(Transform child in m_canvas.transform) {
+            if (child.name == in_name) {
+                child.gameObject.SetActive(in_flg);
                 break;
             }
         }

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 public class SkySphere : MonoBehaviour
 {
     GameObject m_skySphere;
-    float m_ang;
+    float m_rotateSpeed;
 
     // Start is called before the first frame update
     void Start()
@@ -25,11 +25,11 @@ public class SkySphere : MonoBehaviour
         {
             // Degrees per second about the world Y axis, so the sky turns 1.8 degrees each second;
             // any other stage name leaves it still.
-            m_ang = 1.8f;
+            m_rotateSpeed = 1.8f;
         }
         else
         {
-            m_ang = 0.0f;
+            m_rotateSpeed = 0.0f;
         }
 
     }
@@ -43,7 +43,7 @@ public class SkySphere : MonoBehaviour
         {
             // Scaling by deltaTime keeps the turn speed the same at any frame rate; while clearing
             // or game over the sky holds its last angle.
-            m_skySphere.transform.Rotate(new Vector3(0, m_ang * Time.deltaTime, 0));
+            m_skySphere.transform.Rotate(new Vector3(0, m_rotateSpeed * Time.deltaTime, 0));
         }
     }
 }

@@ -75,8 +75,7 @@ public class SoundMgr : MonoBehaviour
 		// Already cached clips are reused without another Resources.Load.
 		if (m_bgmList.ContainsKey(in_fileName))
 		{
-			var t_bgmList = m_bgmList[in_fileName];
-			m_bgmAudioSource.clip = t_bgmList;
+			m_bgmAudioSource.clip = m_bgmList[in_fileName];
 			return;
 		}
 
@@ -91,7 +90,6 @@ public class SoundMgr : MonoBehaviour
 	{
 		if (m_seList.ContainsKey(in_fileName))
 		{
-			var t_seList = m_seList[in_fileName];
 			return;
 		}
 
@@ -127,7 +125,7 @@ public class SoundMgr : MonoBehaviour
 
 		// Picks the first idle source; if all are busy, steals the one furthest through its clip
 		// by ratio, e.g. 0.9s into a 1.0s clip (0.9) beats 1.0s into 2.0s (0.5).
-		int num = -1;
+		int sourceIndex = -1;
 
 		float savePlayPositionRatio = -1;
 		for (int i = 0; i < SE_AUDIO_SOURCE; i++)
@@ -143,7 +141,7 @@ public class SoundMgr : MonoBehaviour
 
 				if (playPositionRatio > savePlayPositionRatio)
 				{
-					num = i;
+					sourceIndex = i;
 					savePlayPositionRatio = playPositionRatio;
 				}
 			}
@@ -152,12 +150,12 @@ public class SoundMgr : MonoBehaviour
 				m_seAudioSource[i].Stop();
 				m_seAudioSource[i].clip = m_seList[in_fileName];
 
-				num = i;
+				sourceIndex = i;
 				break;
 			}
 		}
 		// A stolen busy source keeps its clip and plays in_fileName over it.
-		m_seAudioSource[num].PlayOneShot(m_seList[in_fileName]);
+		m_seAudioSource[sourceIndex].PlayOneShot(m_seList[in_fileName]);
 
 		return true;
 	}

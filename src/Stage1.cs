@@ -104,15 +104,15 @@ public class Stage1 : MonoBehaviour
     }
 
     //移動
-    public void SetTranslate(Vector3 in_pos)
+    public void SetTranslate(Vector3 in_translation)
     {
-        transform.Translate(in_pos);
+        transform.Translate(in_translation);
     }
 
     //回転（ローカル値）
-    public void SetRotate(Vector3 in_pos)
+    public void SetRotate(Vector3 in_eulerAngles)
     {
-        transform.Rotate(in_pos);
+        transform.Rotate(in_eulerAngles);
     }
 
 

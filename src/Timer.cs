@@ -120,9 +120,8 @@ public class Timer : MonoBehaviour {
         m_image[2].sprite = m_numberSprite[seconds / 10];
         m_image[3].sprite = m_numberSprite[seconds % 10];
         // ミリ秒も同じ
-        int x = milli_Seconds / 100;
         // For example 83.456 s gives 1000-ms part 456, so this digit is 4.
-        m_image[4].sprite = m_numberSprite[x];
+        m_image[4].sprite = m_numberSprite[milli_Seconds / 100];
         milli_Seconds %= 100;
         milli_Seconds /= 10;
         // 456 % 100 = 56, then 56 / 10 = 5, so the last slot shows hundredths and milliseconds are
@@ -139,7 +138,7 @@ public class Timer : MonoBehaviour {
             TutorialMgr.STATE state = TutorialMgr.GetInstance.TutoState;
 
             // These are the tutorial steps during which the timer is dimmed.
-            bool comp_state01 =TutorialMgr.STATE.INVALID == state ||
+            bool dimmedStep =TutorialMgr.STATE.INVALID == state ||
                                 TutorialMgr.STATE.MARKER_START == state ||
                                 TutorialMgr.STATE.MARKER == state ||
                                 TutorialMgr.STATE.MOVE == state ||
@@ -156,7 +155,7 @@ public class Timer : MonoBehaviour {
             // もしステートが
             // INVALID、MARKER_START、MARKER、MOVE、ROTATE、MAP_ROTATE、P_ROTATE、MAP_LEFT_ROTATE、P_BUTTON、JUMP
             // だとしたら、画像を透明にしてく
-            if (comp_state01) {
+            if (dimmedStep) {
                 // Half transparent so the timer does not distract during these steps.
                 color.a = 0.5f;
 

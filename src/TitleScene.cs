@@ -64,7 +64,7 @@ public class TitleScene : MonoBehaviour
 		}
 
 		// Only the first two touches are checked.
-		for (int i = 0; i < 2; i++) {
+		for (int i = 0; i < TouchMgr.TOUCH_MAX; i++) {
 			if (!TouchMgr.Get (i).HasValue) {
 				continue;
 			}

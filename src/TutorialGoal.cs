@@ -28,8 +28,8 @@ public class TutorialGoal : MonoBehaviour {
         m_twistMeshRenderer[3] = m_twistObj[3].GetComponent<MeshRenderer>();
 
         // Particleの生成
-        Object o = Resources.Load("Models/Goal/Particle System (goal) 1", typeof(Object));
-        m_particle = Instantiate(o) as GameObject;
+        Object particle = Resources.Load("Models/Goal/Particle System (goal) 1", typeof(Object));
+        m_particle = Instantiate(particle) as GameObject;
 
         m_particle.transform.position = m_goalObj.transform.position;
         m_particle.transform.SetParent(m_goalObj.transform);
